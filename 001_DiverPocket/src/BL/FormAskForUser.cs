@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Windows.Forms;
-using Telnetia.Ms.Units;
+using UnitConverter = Telnetia.Ms.Units.UnitConverter;
 
 
 namespace DiverPocket.BL

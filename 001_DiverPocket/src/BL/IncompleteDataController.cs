@@ -4,7 +4,7 @@ namespace DiverPocket.BL
   using System.Text;
   using System.Data;
 
-  using Telnetia.Ms.Units;
+  using UnitConverter = Telnetia.Ms.Units.UnitConverter;
   using Telnetia.DiverPocket.DB;
 
   public class IncompleteDataController

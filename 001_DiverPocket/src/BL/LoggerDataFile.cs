@@ -286,7 +286,7 @@ namespace DiverPocket.BL
 			if (strSurfacePressureRefrence.Trim() == "")
 				strSurfacePressureRefrence = "0";
 			if (strSurfacePressureRefrenceUnit.Trim() == "")
-				strSurfacePressureRefrenceUnit =  Telnetia.UnitConverter.UnitConvertWrapper.Meter;
+				strSurfacePressureRefrenceUnit =  UnitConvertWrapper.Meter;
 			
 			LoggerParameter loggerParameter = new LoggerParameter(
 				strIdentificationCode, 

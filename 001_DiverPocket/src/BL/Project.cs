@@ -12,7 +12,7 @@ namespace DiverPocket.BL
         private bool exportOnDownload;
         private ExportFileType exportFileTypeID;
         private string projectName;
-        private DiverPocket.ProjectTimeType m_projectTimeType;
+        private DiverPocket.BL.ProjectTimeType m_projectTimeType;
 
 
 		#region Constructors & Destructors
@@ -186,7 +186,7 @@ namespace DiverPocket.BL
             set { projectName = value; }
         }
 
-        public DiverPocket.ProjectTimeType ProjectTimeType
+        public DiverPocket.BL.ProjectTimeType ProjectTimeType
         {
             get { return this.m_projectTimeType; }
             set { this.m_projectTimeType = value; }

@@ -1,5 +1,5 @@
 using System;
-using Telnetia.Ms.Units;
+using UnitConverter = Telnetia.Ms.Units.UnitConverter;
 
 
 namespace DiverPocket.BL

@@ -11,9 +11,6 @@ using Telnetia.ZigBee;
 
 namespace DiverPocket.BL
 {
-    public delegate void UnpackedDiverListeEventHandler(object sender, UnpackedDiverListEventArgs e);
-    public delegate void MultiDownloadFinishEventHandler();
-    public delegate void MultiDownloadButtonControlEventHandler(int flag);
 
     /// <summary>
     /// Lazily created single instance that owns the one radio connection and coordinates the

@@ -259,7 +259,7 @@ namespace DiverPocket.BL
         {
             // CodeBase is used to find the assembly's folder, which is the folder the port file
             // lives in.
-            string strAssemblyFullName = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string strAssemblyFullName = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
             string strAssemblyPath = Path.GetDirectoryName(strAssemblyFullName);
             // This builds the same path as HPWM6PortFileFullName, so the two must be kept in sync.
             string strFullName = strAssemblyPath + "\\" + HPPortNumberFileName;
@@ -274,7 +274,7 @@ namespace DiverPocket.BL
         {
             get
             {
-                string strAssemblyFullName = Assembly.GetExecutingAssembly().GetName().CodeBase;
+                string strAssemblyFullName = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
                 string strAssemblyPath = Path.GetDirectoryName(strAssemblyFullName);
                 string strFullName = strAssemblyPath + "\\" + HPPortNumberFileName;
 
@@ -311,7 +311,7 @@ namespace DiverPocket.BL
         public static string GetAppPath()
         {
             string path = Path.GetDirectoryName(
-                            System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             return path;
         }
 

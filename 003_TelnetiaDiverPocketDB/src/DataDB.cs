@@ -41,9 +41,9 @@ namespace Telnetia.DiverPocket.DB
         /// </summary>
         protected DataDB()
         {
-            // On the Compact Framework CodeBase is a plain file path, so the directory is taken
-            // from it rather than from the current directory, which the platform does not have.
-            string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            // CodeBase is a file: URI, so the directory is taken from its local path rather than
+            // from the current directory, which the handheld platform does not have.
+            string codeBase = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
             string codeDirectory = Path.GetDirectoryName(codeBase);
             fullDBFileName = codeDirectory + srcDBFileName;
             if(!DoesDatabaseExist())
@@ -81,7 +81,7 @@ namespace Telnetia.DiverPocket.DB
         /// </summary>
         public bool isDBAlmostFull()
         {
-            string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string codeBase = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
             string codeDirectory = Path.GetDirectoryName(codeBase);
             // Recomputes the same path as the constructor and overwrites the field, so the result
             // depends only on the executable location.

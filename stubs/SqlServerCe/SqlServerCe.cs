@@ -80,10 +80,12 @@ namespace System.Data.SqlServerCe
                 SqlCeException.Wrap(() =>
                 {
                     c.Open();
-                    SqliteCommand vacuum = c.CreateCommand();
-                    vacuum.CommandText = "VACUUM INTO ?";
-                    vacuum.Parameters.Add(new SqliteParameter { Value = DataSourceOf(destConnectionString) });
-                    return vacuum.ExecuteNonQuery();
+                    using (SqliteCommand vacuum = c.CreateCommand())
+                    {
+                        vacuum.CommandText = "VACUUM INTO ?";
+                        vacuum.Parameters.Add(new SqliteParameter { Value = DataSourceOf(destConnectionString) });
+                        return vacuum.ExecuteNonQuery();
+                    }
                 });
             }
         }
@@ -94,6 +96,9 @@ namespace System.Data.SqlServerCe
     public class SqlCeConnection : IDisposable
     {
         internal readonly SqliteConnection Inner;
+        /// <summary>SQLite commands still holding statements (readers not closed); closing the
+        /// connection ends them with it, as closing an engine connection ends its readers.</summary>
+        internal readonly List<SqliteCommand> OpenCommands = new List<SqliteCommand>();
 
         public SqlCeConnection(string connectionString)
         {
@@ -101,9 +106,16 @@ namespace System.Data.SqlServerCe
         }
 
         public void Open() { SqlCeException.Wrap(() => { Inner.Open(); return 0; }); }
-        public void Close() { Inner.Close(); }
+
+        public void Close()
+        {
+            foreach (SqliteCommand c in OpenCommands.ToArray()) c.Dispose();
+            OpenCommands.Clear();
+            Inner.Close();
+        }
+
         public SqlCeCommand CreateCommand() { return new SqlCeCommand(null, this); }
-        public void Dispose() { Inner.Dispose(); }
+        public void Dispose() { Close(); Inner.Dispose(); }
     }
 
     public class SqlCeParameter
@@ -163,51 +175,95 @@ namespace System.Data.SqlServerCe
             return Regex.Replace(sql, @"@@IDENTITY", "last_insert_rowid()", RegexOptions.IgnoreCase);
         }
 
-        public int ExecuteNonQuery() { return SqlCeException.Wrap(() => Build().ExecuteNonQuery()); }
-        public object ExecuteScalar() { return SqlCeException.Wrap(() => Build().ExecuteScalar()); }
-        public SqlCeDataReader ExecuteReader() { return new SqlCeDataReader(SqlCeException.Wrap(() => Build().ExecuteReader())); }
+        public int ExecuteNonQuery()
+        {
+            return SqlCeException.Wrap(() => { using (SqliteCommand c = Build()) return c.ExecuteNonQuery(); });
+        }
+
+        public object ExecuteScalar()
+        {
+            return SqlCeException.Wrap(() => { using (SqliteCommand c = Build()) return c.ExecuteScalar(); });
+        }
+
+        public SqlCeDataReader ExecuteReader()
+        {
+            SqliteCommand c = Build();
+            try
+            {
+                SqlCeDataReader dr = new SqlCeDataReader(SqlCeException.Wrap(() => c.ExecuteReader()), c, Connection);
+                Connection.OpenCommands.Add(c);
+                return dr;
+            }
+            catch
+            {
+                c.Dispose();
+                throw;
+            }
+        }
     }
 
     public class SqlCeDataReader : IDisposable
     {
         private readonly SqliteDataReader inner;
+        private readonly SqliteCommand command;
+        private readonly SqlCeConnection connection;
 
-        internal SqlCeDataReader(SqliteDataReader inner) { this.inner = inner; }
+        internal SqlCeDataReader(SqliteDataReader inner, SqliteCommand command, SqlCeConnection connection)
+        {
+            this.inner = inner;
+            this.command = command;
+            this.connection = connection;
+        }
 
         public bool Read() { return SqlCeException.Wrap(() => inner.Read()); }
-        public void Close() { inner.Close(); }
-        public void Dispose() { inner.Dispose(); }
+
+        /// <summary>Closing the reader also ends the SQLite command it ran on.</summary>
+        public void Close()
+        {
+            if (inner.IsClosed) return;
+            inner.Close();
+            command.Dispose();
+            connection.OpenCommands.Remove(command);
+        }
+
+        public void Dispose() { Close(); }
         public bool IsDBNull(int i) { return inner.IsDBNull(i); }
         public int GetInt32(int i) { return Convert.ToInt32(inner.GetValue(i)); }
         public decimal GetDecimal(int i) { return Convert.ToDecimal(inner.GetValue(i)); }
         public string GetString(int i) { return Convert.ToString(inner.GetValue(i)); }
         public long GetBytes(int i, long fieldOffset, byte[] buffer, int bufferOffset, int length)
         {
-            return inner.GetBytes(i, fieldOffset, buffer, bufferOffset, length);
+            return SqlCeException.Wrap(() => inner.GetBytes(i, fieldOffset, buffer, bufferOffset, length));
         }
 
         /// <summary>Copies the rows into a table; SQLite's 64-bit integers come back as Int32,
         /// as SQL Server Compact's int columns do.</summary>
         internal void Load(DataTable table, bool schemaOnly)
         {
-            for (int i = 0; i < inner.FieldCount; i++)
+            try
             {
-                string name = inner.GetName(i);
-                if (table.Columns.Contains(name)) continue;
-                Type t = inner.GetFieldType(i);
-                table.Columns.Add(name, t == typeof(long) ? typeof(int) : t);
-            }
-            while (!schemaOnly && Read())
-            {
-                DataRow row = table.NewRow();
                 for (int i = 0; i < inner.FieldCount; i++)
                 {
-                    object v = inner.GetValue(i);
-                    row[inner.GetName(i)] = v is DBNull ? v : Convert.ChangeType(v, table.Columns[inner.GetName(i)].DataType);
+                    string name = inner.GetName(i);
+                    if (table.Columns.Contains(name)) continue;
+                    Type t = inner.GetFieldType(i);
+                    table.Columns.Add(name, t == typeof(long) ? typeof(int) : t);
                 }
-                table.Rows.Add(row);
+                while (!schemaOnly && Read())
+                {
+                    DataRow row = table.NewRow();
+                    for (int i = 0; i < inner.FieldCount; i++)
+                    {
+                        object v = inner.GetValue(i);
+                        row[inner.GetName(i)] = v is DBNull ? v : Convert.ChangeType(v, table.Columns[inner.GetName(i)].DataType);
+                    }
+                    table.Rows.Add(row);
+                }
             }
-            Close();
+            finally
+            {
+                Close();
+            }
         }
     }
 

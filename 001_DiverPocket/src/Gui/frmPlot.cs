@@ -153,6 +153,7 @@ namespace DiverPocket.Gui
 				if(param.ChartAxisID == ChartAxis.Left)
 				{
 					this.lines[j].VertAxis = Steema.TeeChart.Styles.VerticalAxis.Left;
+					this.bars[j].VertAxis = Steema.TeeChart.Styles.VerticalAxis.Left;
 
 					// The axis title is built from the first letter of each code on that axis, so
 					// an empty code throws here.
@@ -182,6 +183,7 @@ namespace DiverPocket.Gui
 				if(param.ChartAxisID == ChartAxis.Right)
 				{
 					this.lines[j].VertAxis = Steema.TeeChart.Styles.VerticalAxis.Right;
+					this.bars[j].VertAxis = Steema.TeeChart.Styles.VerticalAxis.Right;
 
 					this.tChart1.Axes.Right.Title.Caption += param.IdentificationCode.Substring(0,1);
 

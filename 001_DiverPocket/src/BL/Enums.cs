@@ -20,7 +20,11 @@ namespace DiverPocket.BL
 		/// <summary>
 		/// HalfSecond
 		/// </summary>
-		HalfSecond
+		HalfSecond,
+		/// <summary>
+		/// The fourth unit item, which has no numeric rate value (the same item as HalfSecond).
+		/// </summary>
+		AquinoEvent = HalfSecond
 	}
 
 	/// <summary>

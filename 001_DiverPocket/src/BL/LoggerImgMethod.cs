@@ -198,7 +198,7 @@ namespace DiverPocket.BL
 			this.cmd.Construct("O10", "");
 			
 			string buffer;
-			this.conn.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataLength, cmd.ExpectedDataLength, out buffer);
+			this.conn.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataOffset, cmd.ExpectedDataLength, out buffer);
 			string strAltitudeTemp = buffer.Substring(cmd.PureDataOffset, cmd.PureDataLength);
 			return strAltitudeTemp;
 		}
@@ -479,7 +479,7 @@ namespace DiverPocket.BL
 			strLoggerIdentification = buffer.Substring(cmd.PureDataOffset, cmd.PureDataLength);
 			
 			cmd.Construct(strLoggerDateAndTime);
-			this.conn.SendAndReceive(cmd.ConstructedCommand, cmd.ExpectedDataLength, cmd.ExpectedDataLength, out buffer);
+			this.conn.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataOffset, cmd.ExpectedDataLength, out buffer);
 			strDateAndTime = buffer.Substring(cmd.PureDataOffset, cmd.PureDataLength);
 			DateTime measurementDateTime = Utility.GetDateTimeFromString(strDateAndTime);
 			ParameterActualValue parameterActualValue = new ParameterActualValue(strLoggerIdentification.Trim(),

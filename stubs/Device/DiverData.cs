@@ -1,0 +1,190 @@
+// Stand-in data: what one stand-in Diver is and holds, read from a text file of "key = value"
+// lines ('#' starts a comment). Keys (see examples/*.txt):
+//   type, name, serial, instrument, capacity, battery-used, low-battery, location, rate, method,
+//   status, pressure-range, conductivity-range, altitude, clock, start,
+//   parameter = IDENTIFICATION | REFERENCE | UNIT | RANGE   (one line per parameter, in order)
+//   record = VALUE VALUE ...                                (one line per record, one value per parameter)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace DeviceStandIn
+{
+    class DataFileException : Exception
+    {
+        public DataFileException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>
+    /// One logged parameter as the data header describes it: a record value v is stored as
+    /// (v - Reference) * 30000 / Range.
+    /// </summary>
+    class DiverParameter
+    {
+        public string Identification;
+        public string Reference;
+        public string Unit;
+        public string Range;
+    }
+
+    class DiverData
+    {
+        public int TypeId;
+        public string Name = "";
+        public string SerialNumber;
+        public string InstrumentNumber = "";
+        public int Capacity;
+        public int BatteryUsed;
+        public bool LowBattery;
+        public string Location;
+        public string SampleRate;
+        public string SampleMethod;
+        public string Status;
+        public string PressureRange;
+        public string ConductivityRange = "";
+        public string Altitude = "0 m";
+        public DateTime? Clock;
+        public DateTime? Start;
+        public List<DiverParameter> Parameters = new List<DiverParameter>();
+        public List<double[]> Records = new List<double[]>();
+
+        public static DiverData Load(string path)
+        {
+            if (!File.Exists(path))
+            {
+                throw new DataFileException("no data file " + path);
+            }
+            DiverData data = new DiverData();
+            HashSet<string> seen = new HashSet<string>();
+            int lineNumber = 0;
+            foreach (string rawLine in File.ReadAllLines(path))
+            {
+                lineNumber++;
+                string line = rawLine;
+                int comment = line.IndexOf('#');
+                if (comment >= 0)
+                {
+                    line = line.Substring(0, comment);
+                }
+                if (line.Trim() == "")
+                {
+                    continue;
+                }
+                int equals = line.IndexOf('=');
+                if (equals < 0)
+                {
+                    throw new DataFileException(path + ":" + lineNumber + ": expected key = value");
+                }
+                string key = line.Substring(0, equals).Trim().ToLowerInvariant();
+                string value = line.Substring(equals + 1).Trim();
+                try
+                {
+                    data.Set(key, value);
+                }
+                catch (FormatException ex)
+                {
+                    throw new DataFileException(path + ":" + lineNumber + ": " + ex.Message);
+                }
+                seen.Add(key);
+            }
+            foreach (string required in new string[] { "type", "serial", "capacity", "location", "rate", "method", "status", "pressure-range" })
+            {
+                if (!seen.Contains(required))
+                {
+                    throw new DataFileException(path + ": missing " + required);
+                }
+            }
+            if (data.Records.Count > 0 && (data.Start == null || data.Parameters.Count == 0))
+            {
+                throw new DataFileException(path + ": records need start and parameter lines");
+            }
+            if (data.Parameters.Count > 9)
+            {
+                throw new DataFileException(path + ": at most 9 parameters");
+            }
+            foreach (double[] record in data.Records)
+            {
+                if (record.Length != data.Parameters.Count)
+                {
+                    throw new DataFileException(path + ": each record needs one value per parameter");
+                }
+            }
+            return data;
+        }
+
+        private void Set(string key, string value)
+        {
+            switch (key)
+            {
+                case "type": TypeId = int.Parse(value, CultureInfo.InvariantCulture); break;
+                case "name": Name = value; break;
+                case "serial": SerialNumber = value; break;
+                case "instrument": InstrumentNumber = value; break;
+                case "capacity": Capacity = int.Parse(value, CultureInfo.InvariantCulture); break;
+                case "battery-used": BatteryUsed = int.Parse(value, CultureInfo.InvariantCulture); break;
+                case "low-battery": LowBattery = value.ToLowerInvariant() == "yes"; break;
+                case "location": Location = value; break;
+                case "rate": SampleRate = value; break;
+                case "method": SampleMethod = value; break;
+                case "status": Status = value.ToUpperInvariant(); break;
+                case "pressure-range": PressureRange = value; break;
+                case "conductivity-range": ConductivityRange = value; break;
+                case "altitude": Altitude = value; break;
+                case "clock": Clock = ParseTime(value); break;
+                case "start": Start = ParseTime(value); break;
+                case "parameter":
+                    string[] fields = value.Split('|');
+                    if (fields.Length != 4)
+                    {
+                        throw new FormatException("parameter = IDENTIFICATION | REFERENCE | UNIT | RANGE");
+                    }
+                    DiverParameter parameter = new DiverParameter();
+                    parameter.Identification = fields[0].Trim();
+                    parameter.Reference = fields[1].Trim();
+                    parameter.Unit = fields[2].Trim();
+                    parameter.Range = fields[3].Trim();
+                    ParseNumber(parameter.Reference);
+                    ParseNumber(parameter.Range);
+                    Parameters.Add(parameter);
+                    break;
+                case "record":
+                    string[] values = value.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    double[] record = new double[values.Length];
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        record[i] = ParseNumber(values[i]);
+                    }
+                    Records.Add(record);
+                    break;
+                default:
+                    throw new FormatException("unknown key " + key);
+            }
+        }
+
+        /// <summary>
+        /// Date and time as the Diver clock shows them: "yy/MM/dd HH:mm:ss".
+        /// </summary>
+        public static DateTime ParseTime(string value)
+        {
+            return DateTime.ParseExact(value, "yy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        public static double ParseNumber(string value)
+        {
+            return double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Splits "1750.000 cmH2O" into its number and unit.
+        /// </summary>
+        public static void SplitValueAndUnit(string text, out string value, out string unit)
+        {
+            string[] parts = text.Split(new char[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            value = parts.Length > 0 ? parts[0] : "";
+            unit = parts.Length > 1 ? parts[1].Trim() : "";
+        }
+    }
+}

@@ -405,8 +405,8 @@ namespace DiverPocket.Gui
             {
                 frmLicense licenseForm = new frmLicense();
                 DialogResult result = licenseForm.ShowDialog();
-                // An OK result from the license dialog closes the application.
-                if (result == DialogResult.OK)
+                // Any result other than Yes (a valid key) closes the application.
+                if (result != DialogResult.Yes)
                 {
                     this.Close();
                     return;

@@ -311,7 +311,7 @@ namespace DiverPocket.BL
         public static string GetAppPath()
         {
             string path = Path.GetDirectoryName(
-                            System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             return path;
         }
 

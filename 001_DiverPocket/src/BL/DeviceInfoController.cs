@@ -311,7 +311,7 @@ namespace DiverPocket.BL
         public static string GetAppPath()
         {
             string path = Path.GetDirectoryName(
-                            new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+                            System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
             return path;
         }
 

@@ -171,9 +171,9 @@ namespace DiverPocket.BL
                         //	The only two supported parameters are 4206 Diver for pressure (kPa etc.) and 4306 Conductivity Diver for mS/cm.	
                         //	So the left axis is pressure and the right axis is conductivity.
                         
-                        if (max_r_rv < loggerParameters[j].Range.Value + loggerParameters[0].Reference.Value)
+                        if (max_r_rv < loggerParameters[j].Range.Value + loggerParameters[j].Reference.Value)
                         {
-                            max_r_rv = loggerParameters[j].Range.Value + loggerParameters[0].Reference.Value;
+                            max_r_rv = loggerParameters[j].Range.Value + loggerParameters[j].Reference.Value;
                             nMaxRangeIndex = loggerParameters[j].LoggerParameterID;
                         }
                     }
@@ -445,9 +445,9 @@ namespace DiverPocket.BL
 						//	The only two supported parameters are 4206 Diver for pressure (kPa etc.) and 4306 Conductivity Diver for mS/cm.	
 						//	So the left axis is pressure and the right axis is conductivity.
                         
-						if (max_r_rv < loggerParameters[j].Range.Value + loggerParameters[0].Reference.Value)
+						if (max_r_rv < loggerParameters[j].Range.Value + loggerParameters[j].Reference.Value)
 						{
-							max_r_rv = loggerParameters[j].Range.Value + loggerParameters[0].Reference.Value;
+							max_r_rv = loggerParameters[j].Range.Value + loggerParameters[j].Reference.Value;
 							nMaxRangeIndex = loggerParameters[j].LoggerParameterID;
 						}
 					}

@@ -697,8 +697,12 @@ namespace DiverPocket.BL
             bool ok = true;
             try
             {
-                // Read file header.
-                this.ReadDataFileHeaderOnly(out bytesHeaderBuffer);
+                // Read file header. An empty logger has none: its data file stays empty, which
+                // saving treats as no data.
+                if (!this.ReadDataFileHeaderOnly(out bytesHeaderBuffer))
+                {
+                    return export.ExportFileBegin(strExportFolderName, strExportFileName, ExportFileType.DAT);
+                }
                 DataSeriesSettings dataSeriesSetting =
                     LoggerDataFile.ReadDataSeriesSettingInDatFile(bytesHeaderBuffer);
                 dataSeriesSetting.CheckTypeIdInSerialInformation(m_logger.TypeID);

@@ -291,6 +291,7 @@ namespace DiverPocket.Gui
             // 
             resources.ApplyResources(this.btnSave, "btnSave");
             this.btnSave.Name = "btnSave";
+            this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
             // 
             // lblDifferenceUnit
             // 

@@ -9,6 +9,10 @@ using Mono.Data.Sqlite;
 using Telnetia.DiverPocket.DB;
 using Xunit;
 
+// The program's singletons (DataDB, the controllers) are made without locking for one UI thread,
+// so the test classes must not run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DiverPocket.Tests
 {
     /// <summary>

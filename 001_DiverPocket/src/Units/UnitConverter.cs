@@ -64,8 +64,9 @@ namespace Telnetia.Ms.Units.UnitConverter
     /// Pressure units, held in pascal. The water columns use the conventional value
     /// 1 mH2O = 9806.65 Pa (density 1000 kg/m3 at standard gravity 9.80665 m/s2, the value taken
     /// for water at 4 °C); a length unit given as a pressure unit ("m", "ft") means that water
-    /// column. Mercury columns use the conventional 1 mmHg = 133.322387415 Pa and
-    /// 1 inHg = 3386.389 Pa; psi and psf use the international pound-force and inch.
+    /// column. Mercury columns use the conventional 1 mmHg = 133.322387415 Pa (13595.1 kg/m3 at
+    /// standard gravity) and 1 inHg = 25.4 mmHg; psi and psf use the international pound-force
+    /// and inch.
     /// </summary>
     public class Pressure
     {
@@ -73,6 +74,7 @@ namespace Telnetia.Ms.Units.UnitConverter
 
         private const double WATER_COLUMN_PA_PER_M = 9806.65;
         private const double PA_PER_PSI = 6894.757293168361;
+        private const double PA_PER_MMHG = 133.322387415;
 
         private static UnitTable table = new UnitTable("pressure", new Dictionary<string, double>
         {
@@ -84,8 +86,8 @@ namespace Telnetia.Ms.Units.UnitConverter
             { "atm", 101325.0 },
             { "psi", PA_PER_PSI },
             { "psf", PA_PER_PSI / 144.0 },
-            { "inHg", 3386.389 },
-            { "mmHg", 133.322387415 },
+            { "inHg", 25.4 * PA_PER_MMHG },
+            { "mmHg", PA_PER_MMHG },
             { "mmH2O", 0.001 * WATER_COLUMN_PA_PER_M },
             { "cmH2O", 0.01 * WATER_COLUMN_PA_PER_M },
             { MH2O, WATER_COLUMN_PA_PER_M },

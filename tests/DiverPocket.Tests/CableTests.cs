@@ -1,0 +1,281 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using DiverPocket.BL;
+using Microsoft.Win32;
+using Telnetia.Exceptions.BL;
+using Xunit;
+
+namespace DiverPocket.Tests
+{
+    /// <summary>
+    /// A device on a pseudo-terminal made by socat, at the port file the serial-port replacement
+    /// opens for the COM port the handheld's registry names: the Diver stand-in on a data file, or
+    /// a shell command. Tests that use one share the "Device stand-in" collection, so they do not
+    /// run at the same time (the ports folder, the registry key and LoggerController are shared).
+    /// </summary>
+    internal sealed class StandInDevice : IDisposable
+    {
+        public const string Collection = "Device stand-in";
+        private const string REGISTRYKEY = @"Drivers\Active\DiverPocketTests";
+
+        private readonly Process socat;
+        private readonly string link;
+
+        private StandInDevice(string secondAddress)
+        {
+            link = PortFile();
+            File.Delete(link);
+            ProcessStartInfo psi = new ProcessStartInfo("socat",
+                "pty,link=" + link + ",raw,echo=0 \"" + secondAddress + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardError = true;
+            socat = Process.Start(psi);
+            socat.ErrorDataReceived += delegate { };
+            socat.BeginErrorReadLine();
+            for (int i = 0; i < 50 && !File.Exists(link); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(File.Exists(link), "socat made no port " + link);
+        }
+
+        /// <summary>The Diver stand-in with a data file (a path under stubs/Device or absolute).</summary>
+        public static StandInDevice Diver(string dataFile)
+        {
+            string exe = Path.Combine(RepoRoot(), "stubs", "Device", "bin", "Debug", "net48", "DeviceStandIn.exe");
+            Assert.True(File.Exists(exe), "build the stand-in first: " + exe);
+            return new StandInDevice("EXEC:mono " + exe + " diver " + Path.Combine(RepoRoot(), "stubs", "Device", dataFile));
+        }
+
+        /// <summary>A shell command talking on the port (no ',' or ':' in it).</summary>
+        public static StandInDevice Shell(string command)
+        {
+            return new StandInDevice("SYSTEM:" + command);
+        }
+
+        /// <summary>
+        /// Seeds the registry as the start script does: one Drivers\Active entry naming COM15 as
+        /// the USB cable adapter, and a ports folder of the tests' own.
+        /// </summary>
+        public static void SeedPort()
+        {
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "diverpocket-test-registry"));
+            }
+            string ports = Path.Combine(Path.GetTempPath(), "diverpocket-test-ports");
+            Directory.CreateDirectory(ports);
+            Environment.SetEnvironmentVariable("DIVERPOCKET_PORTS", ports);
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(REGISTRYKEY);
+            key.SetValue("Name", "COM15:");
+            key.SetValue("Key", @"Drivers\USB\FTDI_DEVICE");
+            key.Close();
+            PDA.GetInstance().USBPortSelected = true;
+        }
+
+        public static void RemovePort()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(REGISTRYKEY, false);
+        }
+
+        /// <summary>The file of the port the program opens (the first adapter in the registry).</summary>
+        public static string PortFile()
+        {
+            int nPortNumber = -1;
+            Assert.True(PDA.GetPortNumber(ref nPortNumber));
+            return Path.Combine(Environment.GetEnvironmentVariable("DIVERPOCKET_PORTS"), "COM" + nPortNumber);
+        }
+
+        public static string RepoRoot()
+        {
+            string dir = Path.GetDirectoryName(new Uri(typeof(StandInDevice).Assembly.CodeBase).LocalPath);
+            while (!File.Exists(Path.Combine(dir, "DiverPocket.slnx")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+
+        public void Dispose()
+        {
+            if (!socat.HasExited)
+            {
+                socat.Kill();
+            }
+            socat.WaitForExit();
+            File.Delete(link);
+        }
+    }
+
+    [Collection(StandInDevice.Collection)]
+    public class CableTests : IDisposable
+    {
+        private class Settings
+        {
+            public string TypeName, SerialNo, Location, RateValue, Method, Percent, Memory, AltitudeUnit, RangeUnit, FastRateValue;
+            public int RateUnitIndex, Altitude, Battery, FastRateUnitIndex;
+            public LoggerStatus Status;
+            public double Range;
+            public bool LowBattery;
+        }
+
+        public CableTests()
+        {
+            ApplicationController.GetInstance();
+            StandInDevice.SeedPort();
+        }
+
+        public void Dispose()
+        {
+            StandInDevice.RemovePort();
+        }
+
+        private static Settings ReadSettings()
+        {
+            Settings s = new Settings();
+            LoggerController.GetInstance().ReadSettings(out s.TypeName, out s.SerialNo, out s.Location, out s.RateUnitIndex,
+                out s.RateValue, out s.Method, out s.Percent, out s.Status, out s.Memory, out s.Altitude, out s.AltitudeUnit,
+                out s.Range, out s.RangeUnit, out s.Battery, out s.LowBattery, out s.FastRateUnitIndex, out s.FastRateValue);
+            return s;
+        }
+
+        private static ValueUnit InApplicationUnit(double value, string unit, ParameterType type)
+        {
+            return UnitConvertWrapper.ConvertValueUnitToApplicationUnit(value, unit, type);
+        }
+
+        [Fact]
+        public void LoggerCommandFramesAsTheDongleDoesAndKnowsTheReplyLayout()
+        {
+            MethodInfo locationCodeCommand = typeof(Telnetia.ZigBee.Dongle).GetMethod("LocationCodeCommand",
+                BindingFlags.Instance | BindingFlags.NonPublic);
+            byte[] dongleBytes = (byte[])locationCodeCommand.Invoke(new Telnetia.ZigBee.Dongle(), null);
+
+            LoggerCommand cmd = new LoggerCommand();
+            cmd.Construct("L14");
+            char[] expected = new char[dongleBytes.Length];
+            for (int i = 0; i < dongleBytes.Length; i++)
+            {
+                expected[i] = (char)dongleBytes[i];
+            }
+            Assert.Equal(new string(expected), cmd.ConstructedCommand);
+            Assert.Equal(5, cmd.PureDataOffset);
+            Assert.Equal(20, cmd.PureDataLength);
+            Assert.Equal(27, cmd.ExpectedDataLength);
+
+            cmd.Construct("M80", 384.ToString("X5"));
+            Assert.Equal("\u0001M80\u000200180\u0003", cmd.ConstructedCommand.Substring(0, 11));
+            Assert.Equal(128, cmd.PureDataLength);
+            Assert.Equal(5 + 128 + 2, cmd.ExpectedDataLength);
+            Assert.Equal(0xFD, LoggerCommand.DataEndByte);
+        }
+
+        [Fact]
+        public void ReadSettingsShowsWhatTwoDiverTypesReport()
+        {
+            Settings mini, td;
+            using (StandInDevice.Diver(Path.Combine("examples", "mini-diver.txt")))
+            {
+                mini = ReadSettings();
+            }
+            Assert.Equal(14, LoggerController.GetInstance().TypeID);
+            Assert.Equal(LoggerController.GetInstance().GetLoggerNameByType(14), mini.TypeName);
+            Assert.Equal("41207", mini.SerialNo);
+            Assert.Equal("WELL-NORTH-01", mini.Location);
+            Assert.Equal((int)LoggerSampleRateUnit.Minute, mini.RateUnitIndex);
+            Assert.Equal("15", mini.RateValue);
+            Assert.Equal("T   ", mini.Method);
+            Assert.Equal(LoggerStatus.Stopped, mini.Status);
+            Assert.Equal("023976", mini.Memory);
+            Assert.Equal(85, mini.Battery);
+            Assert.False(mini.LowBattery);
+            // Types 14-16 report the range plus 750: 1750 cmH2O is shown as 1000 cmH2O.
+            ValueUnit range = InApplicationUnit(1000.0, "cmH2O", ParameterType.DiverPressure);
+            Assert.Equal(range.Value, mini.Range, 6);
+            Assert.Equal(range.GuiUnit, mini.RangeUnit);
+
+            using (StandInDevice.Diver(Path.Combine("examples", "td-diver.txt")))
+            {
+                td = ReadSettings();
+            }
+            Assert.Equal(10, LoggerController.GetInstance().TypeID);
+            Assert.Equal("07310", td.SerialNo);
+            Assert.Equal("PIEZO-SOUTH-7", td.Location);
+            Assert.Equal((int)LoggerSampleRateUnit.Hour, td.RateUnitIndex);
+            Assert.Equal("01", td.RateValue);
+            Assert.Equal(LoggerStatus.Started, td.Status);
+            Assert.Equal("023970", td.Memory);
+            Assert.Equal(60, td.Battery);
+            ValueUnit altitude = InApplicationUnit(25.0, "m", ParameterType.Length);
+            Assert.Equal((int)Math.Round(altitude.Value), td.Altitude);
+            Assert.Equal(altitude.GuiUnit, td.AltitudeUnit);
+            Assert.Equal(range.Value, td.Range, 6);
+        }
+
+        [Fact]
+        public void AnImplausibleRangeIsReplacedByTheOneTheUserPicks()
+        {
+            string dataFile = Path.Combine(Path.GetTempPath(), "diverpocket-test-implausible.txt");
+            File.WriteAllText(dataFile, File.ReadAllText(Path.Combine(StandInDevice.RepoRoot(), "stubs", "Device", "examples", "td-diver.txt"))
+                .Replace("pressure-range = 1000.000 cmH2O", "pressure-range = 1234.000 cmH2O"));
+            IncompleteDataController incomplete = IncompleteDataController.GetInstance();
+            int asked = 0;
+            IncompleteDataController.DoAskForTypeIdEvent pick = delegate
+            {
+                asked++;
+                incomplete.CurrentRequestData.PressureRange = 20;
+                incomplete.CurrentRequestData.PressureUnit = "mH2O";
+                incomplete.UserCancelSelection = false;
+            };
+            incomplete.AskForTypeId += pick;
+            try
+            {
+                Settings td;
+                using (StandInDevice.Diver(dataFile))
+                {
+                    td = ReadSettings();
+                }
+                Assert.Equal(1, asked);
+                Assert.Equal(InApplicationUnit(20.0, "mH2O", ParameterType.DiverPressure).Value, td.Range, 6);
+            }
+            finally
+            {
+                incomplete.AskForTypeId -= pick;
+                File.Delete(dataFile);
+            }
+        }
+
+        [Fact]
+        public void ReadSettingsWithoutADeviceOnThePortReportsAnInvalidPort()
+        {
+            File.Delete(StandInDevice.PortFile());
+            CommunicationException ex = Assert.Throws<CommunicationException>(() => ReadSettings());
+            Assert.True(ex.InvalidPort);
+        }
+
+        [Fact]
+        public void AReplyThatDoesNotEchoTheCommandIsACommunicationError()
+        {
+            // Reads the 7-byte C14 command, then answers 27 bytes that are not its echo.
+            using (StandInDevice.Shell("head -c 7 >/dev/null; printf XXXXXXXXXXXXXXXXXXXXXXXXXXX; sleep 2"))
+            {
+                CommunicationException ex = Assert.Throws<CommunicationException>(() => ReadSettings());
+                Assert.False(ex.Timeout);
+            }
+        }
+
+        [Fact]
+        public void AReplyThatStaysShortTimesOut()
+        {
+            // cat sends the 7-byte command back: a right echo, but 20 bytes short.
+            using (StandInDevice.Shell("cat"))
+            {
+                CommunicationException ex = Assert.Throws<CommunicationException>(() => ReadSettings());
+                Assert.True(ex.Timeout);
+            }
+        }
+    }
+}

@@ -429,6 +429,9 @@ namespace DiverPocket.Gui
 			cboProjectName.SelectedIndexChanged += new EventHandler(this.cboProjectName_SelectedIndexChanged);        
 
 			tabControlSettings.SelectedIndex = this.GetIndexOfTabPage(this.tabPageProject);
+			// The project tab is already selected, so setting the index raises no event; the tab logic
+			// is run here to load the restored project, or to ask for one when there is none.
+			tabControlSettings_SelectedIndexChanged(this, EventArgs.Empty);
 			
 			cboLoggerMethod.DataSource =  samplingMethodController.LoadMethodList(MethodListCategory.None);				
 			cboLoggerMethod.DisplayMember = "gui_name";			

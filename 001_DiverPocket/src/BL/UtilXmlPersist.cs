@@ -21,15 +21,15 @@ namespace DiverPocket
 			XmlSerializer serializer = new XmlSerializer(type);
 			StringWriter stringWriter = new StringWriter();
 			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.Indent = true;
 			settings.OmitXmlDeclaration = true;
-			// The stored text is read back line by line and the lines are joined, so line breaks
-			// inside values are written as character references to survive that.
 			settings.NewLineHandling = NewLineHandling.Entitize;
 			XmlWriter xmlWriter = XmlWriter.Create(stringWriter, settings);
 			serializer.Serialize(xmlWriter, data);
 			xmlWriter.Close();
-			dataString = stringWriter.ToString();
+			// The stored text is read back line by line with the lines joined, so the XML is kept
+			// on one line: carriage returns are already character references, and the line feeds,
+			// which can only come from the values, become references too.
+			dataString = stringWriter.ToString().Replace("\n", "&#xA;");
 		}
 
 		/// <summary>

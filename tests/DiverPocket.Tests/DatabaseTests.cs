@@ -187,6 +187,7 @@ namespace DiverPocket.Tests
 
             Assert.Equal(freshSchema, Dump(file));
             Assert.Contains("|4.2|", freshSchema);
+            Directory.Delete(folder, true);
         }
     }
 }

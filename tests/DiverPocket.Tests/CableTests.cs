@@ -19,10 +19,14 @@ namespace DiverPocket.Tests
     internal sealed class StandInDevice : IDisposable
     {
         public const string Collection = "Device stand-in";
-        private const string REGISTRYKEY = @"Drivers\Active\DiverPocketTests";
+        // Per test process, so test runs side by side do not share ports or registry entries.
+        private static readonly string ProcessTag = "diverpocket-test-" + Process.GetCurrentProcess().Id;
+        private static readonly string RegistryKeyName = @"Drivers\Active\" + ProcessTag;
 
         private readonly Process socat;
         private readonly string link;
+        // Set when the stand-in has read its data file and reports itself on its error output.
+        private readonly ManualResetEvent ready = new ManualResetEvent(false);
 
         private StandInDevice(string secondAddress)
         {
@@ -33,7 +37,13 @@ namespace DiverPocket.Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardError = true;
             socat = Process.Start(psi);
-            socat.ErrorDataReceived += delegate { };
+            socat.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
+            {
+                if (e.Data != null && e.Data.StartsWith("diver stand-in:"))
+                {
+                    ready.Set();
+                }
+            };
             socat.BeginErrorReadLine();
             for (int i = 0; i < 50 && !File.Exists(link); i++)
             {
@@ -47,7 +57,9 @@ namespace DiverPocket.Tests
         {
             string exe = Path.Combine(RepoRoot(), "stubs", "Device", "bin", "Debug", "net48", "DeviceStandIn.exe");
             Assert.True(File.Exists(exe), "build the stand-in first: " + exe);
-            return new StandInDevice("EXEC:mono " + exe + " diver " + Path.Combine(RepoRoot(), "stubs", "Device", dataFile));
+            StandInDevice device = new StandInDevice("EXEC:mono " + exe + " diver " + Path.Combine(RepoRoot(), "stubs", "Device", dataFile));
+            Assert.True(device.ready.WaitOne(20000), "the stand-in did not start");
+            return device;
         }
 
         /// <summary>A shell command talking on the port (no ',' or ':' in it).</summary>
@@ -58,7 +70,7 @@ namespace DiverPocket.Tests
 
         /// <summary>
         /// Seeds the registry as the start script does: one Drivers\Active entry naming COM15 as
-        /// the USB cable adapter, and a ports folder of the tests' own.
+        /// the USB cable adapter, and a ports folder of the test process's own.
         /// </summary>
         public static void SeedPort()
         {
@@ -66,10 +78,10 @@ namespace DiverPocket.Tests
             {
                 Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "diverpocket-test-registry"));
             }
-            string ports = Path.Combine(Path.GetTempPath(), "diverpocket-test-ports");
+            string ports = Path.Combine(Path.GetTempPath(), ProcessTag + "-ports");
             Directory.CreateDirectory(ports);
             Environment.SetEnvironmentVariable("DIVERPOCKET_PORTS", ports);
-            RegistryKey key = Registry.LocalMachine.CreateSubKey(REGISTRYKEY);
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryKeyName);
             key.SetValue("Name", "COM15:");
             key.SetValue("Key", @"Drivers\USB\FTDI_DEVICE");
             key.Close();
@@ -78,7 +90,8 @@ namespace DiverPocket.Tests
 
         public static void RemovePort()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(REGISTRYKEY, false);
+            Registry.LocalMachine.DeleteSubKeyTree(RegistryKeyName, false);
+            Directory.Delete(Environment.GetEnvironmentVariable("DIVERPOCKET_PORTS"), true);
         }
 
         /// <summary>The file of the port the program opens (the first adapter in the registry).</summary>

@@ -13,7 +13,7 @@ namespace DiverPocket.BL
 	public class SerialConnection : ILoggerConnection
 	{
 		private const int BAUDRATE = 9600;
-		private const int TIMEOUTINMILLISECONDS = 3000;
+		private const int TIMEOUTINMILLISECONDS = 5000;
 
 		private SerialPort port;
 

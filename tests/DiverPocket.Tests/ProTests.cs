@@ -1,0 +1,187 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DiverPocket.BL;
+using Xunit;
+
+// The controllers the tests drive are singletons (LoggerController with its one cable connection,
+// PDA, the database), so test classes must not run side by side: a Connect/Disconnect from another
+// class closes the port under a running exchange.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DiverPocket.Tests
+{
+    /// <summary>
+    /// The Pro jobs (program, start/stop, calibration, sampling methods, licence) through their
+    /// controllers, against the Diver stand-in (stubs/Device) on a pseudo-terminal made by socat.
+    /// </summary>
+    public class ProTests
+    {
+        /// <summary>
+        /// socat links DIR/COM9 to a pseudo-terminal joined to the stand-in playing the Diver the
+        /// data file describes; the cable connection is pointed at COM9. Disposing stops socat.
+        /// </summary>
+        private sealed class StandInDiver : IDisposable
+        {
+            private readonly Process socat;
+            public readonly string Folder;
+
+            public StandInDiver(string data)
+            {
+                Folder = Path.Combine(Path.GetTempPath(), "pro" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Folder);
+                File.WriteAllText(Path.Combine(Folder, "diver.txt"), data);
+                string standIn = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ProTests).Assembly.CodeBase).LocalPath),
+                    "../../../../../stubs/Device/bin/Debug/net48/DeviceStandIn.exe"));
+                string link = Path.Combine(Folder, "COM9");
+                socat = new Process();
+                socat.StartInfo = new ProcessStartInfo("socat", "pty,link=" + link + ",raw,echo=0 \"EXEC:mono "
+                    + standIn + " diver " + Path.Combine(Folder, "diver.txt") + "\"") { UseShellExecute = false, RedirectStandardError = true };
+                // The stand-in names its Diver on its error output once it listens.
+                ManualResetEvent listening = new ManualResetEvent(false);
+                socat.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
+                {
+                    if (e.Data != null && e.Data.StartsWith("diver stand-in:"))
+                    {
+                        listening.Set();
+                    }
+                };
+                socat.Start();
+                socat.BeginErrorReadLine();
+                try
+                {
+                    Assert.True(listening.WaitOne(30000));
+                    Environment.SetEnvironmentVariable("DIVERPOCKET_PORTS", Folder);
+                    PDA.GetInstance().USBPortSelected = false;
+                    PDA.GetInstance().SelectedPortNumber = 9;
+                    LoggerController.GetInstance().LoggerConnection = new SerialConnection();
+                    Assert.True(LoggerController.GetInstance().ReadLoggerSettings());
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
+            }
+
+            public void Dispose()
+            {
+                socat.Kill();
+                socat.WaitForExit();
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        private const string TdDiver =
+            "type = 10\nname = TD\nserial = 07310\ninstrument = 07310-0007\ncapacity = 24000\nbattery-used = 40\n"
+            + "location = PIEZO-SOUTH-7\nrate = H01\nmethod = T   \nstatus = STOPPED\npressure-range = 1000.000 cmH2O\n"
+            + "altitude = 25 m\nstart = 24/02/20 00:00:00\n"
+            + "parameter = PRESSURE | 0.000 | cmH2O | 1000.000\nparameter = TEMPERATURE | -20.000 | C | 100.000\n"
+            + "record = 990.000 9.800\nrecord = 991.000 9.850\n";
+
+        private static LoggerStatus ReadBack(out string location, out string rateValue, out int rateUnit,
+            out string method, out string percent, out int altitude)
+        {
+            string type, serial, memory, altitudeUnit, pressureUnit, fastRate;
+            LoggerStatus status;
+            double pressureRange;
+            int battery, fastUnit;
+            bool lowBattery;
+            Assert.True(LoggerController.GetInstance().ReadSettings(out type, out serial, out location, out rateUnit,
+                out rateValue, out method, out percent, out status, out memory, out altitude, out altitudeUnit,
+                out pressureRange, out pressureUnit, out battery, out lowBattery, out fastUnit, out fastRate));
+            return status;
+        }
+
+        [Fact]
+        public void ProgrammedSettingsAreReadBackFromTheDiver()
+        {
+            using (new StandInDiver(TdDiver))
+            {
+                LoggerController lc = LoggerController.GetInstance();
+                // In the order of frmPDA.ProgramDiver.
+                lc.WriteSampleMethod("L000", "2.5");
+                lc.WriteSampleRate("5", LoggerSampleRateUnit.Minute);
+                lc.WriteLocation("WELL-PRO-01");
+                lc.WriteAltitude("30", "m");
+
+                string location, rateValue, method, percent;
+                int rateUnit, altitude;
+                ReadBack(out location, out rateValue, out rateUnit, out method, out percent, out altitude);
+                Assert.Equal("WELL-PRO-01", location.Trim());
+                Assert.Equal("05", rateValue);
+                Assert.Equal((int)LoggerSampleRateUnit.Minute, rateUnit);
+                Assert.Equal("L000", method);
+                Assert.Equal("2.5", percent);
+                Assert.Equal(30, altitude);
+            }
+        }
+
+        [Fact]
+        public void DiverStartsInTheFutureAtProjectTimeAndStops()
+        {
+            using (new StandInDiver(TdDiver))
+            {
+                LoggerController lc = LoggerController.GetInstance();
+                // Two hourly records from 24/02/20 00:00 continue at 02:00.
+                Assert.Equal(new DateTime(2024, 2, 20, 2, 0, 0), lc.GetSmartFutureStartTime());
+
+                // As frmStartLogger does: the clock is set to the project time, then the start.
+                DateTime projectTime = ProjectController.GetInstance().GetProjectTime();
+                lc.SyncClock(projectTime);
+                Assert.True(Math.Abs((lc.GetClock() - projectTime).TotalSeconds) < 5);
+                lc.StartLoggerInFuture(projectTime.AddHours(2));
+
+                string location, rateValue, method, percent;
+                int rateUnit, altitude;
+                Assert.Equal(LoggerStatus.FutureStart, ReadBack(out location, out rateValue, out rateUnit, out method, out percent, out altitude));
+                Assert.True(lc.StopLogger());
+                Assert.Equal(LoggerStatus.Stopped, ReadBack(out location, out rateValue, out rateUnit, out method, out percent, out altitude));
+            }
+        }
+
+        [Fact]
+        public void SamplingMethodEditedInTheStepsEditorIsSavedAndLoadedBack()
+        {
+            SamplingMethodController smc = SamplingMethodController.GetInstance();
+            smc.SetTempMethodEmpty();
+            smc.TempMethod.DisplayName = "Pumping test P";
+            smc.TempMethod.BaseSampleRate = SamplingMethod.GenerateSampleRateCommandString("5", LoggerSampleRateUnit.Second);
+
+            // Two steps typed into the editor of frmMethodSteps; each box raises the new sum.
+            int summary = -1;
+            DiverPocket.Gui.Controls.MethodEditor editor = new DiverPocket.Gui.Controls.MethodEditor();
+            editor.SummaryOfSamplesChanged += delegate(object sender, DiverPocket.Gui.Controls.MethodEditorEventArgs e) { summary = e.SummaryOfSamples; };
+            DiverPocket.Gui.Controls.NumericTexBox[] boxes = editor.Controls.OfType<DiverPocket.Gui.Controls.NumericTexBox>().ToArray();
+            boxes[0].NumericValue = 40000m;
+            boxes[1].NumericValue = 1m;
+            boxes[2].NumericValue = 8000m;
+            boxes[3].NumericValue = 10m;
+            Assert.Equal(48000, summary);
+            Assert.True(smc.IsValidClustersEveryRow(smc.TempMethod.MethodClusters));
+            Assert.True(smc.IsValidClustersAllRows(smc.TempMethod.MethodClusters));
+            Assert.True(smc.IsValidClustersSummary(smc.TempMethod.MethodClusters));
+            smc.SaveMethod();
+
+            DataRowView saved = smc.LoadMethodList(MethodListCategory.NewTDEditor).Cast<DataRowView>()
+                .Single(r => (string)r["display_name"] == "Pumping test P");
+            smc.SetTempMethodByShortName((string)saved["short_name"]);
+            Assert.Equal("S05", smc.TempMethod.BaseSampleRate.Trim());
+            Assert.Equal(8000, smc.TempMethod.MethodClusters.GetSamplingMethodCluster(1).NumberOfSamples);
+            Assert.Equal(10, smc.TempMethod.MethodClusters.GetSamplingMethodCluster(1).NumberOfIntervals);
+            Assert.Equal(0, smc.TempMethod.MethodClusters.GetSamplingMethodCluster(2).NumberOfSamples);
+        }
+
+        [Fact]
+        public void LicenceWithAWrongKeyIsRefused()
+        {
+            // Name, major version, minor version and edition are right; the key (last five) holds
+            // digits, which the key made from the first ten (letters A to Z only) never equals.
+            string license = "PD" + ApplicationController.GetInstance().MajorVersionNumber + "0" + "1" + "23456" + "00000";
+            Assert.False(LicenseController.GetInstance().ValidateLicenseFromGui(license));
+        }
+    }
+}

@@ -7,11 +7,6 @@ using System.Threading;
 using DiverPocket.BL;
 using Xunit;
 
-// The controllers the tests drive are singletons (LoggerController with its one cable connection,
-// PDA, the database), so test classes must not run side by side: a Connect/Disconnect from another
-// class closes the port under a running exchange.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace DiverPocket.Tests
 {
     /// <summary>

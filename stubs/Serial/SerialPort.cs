@@ -24,6 +24,7 @@ namespace System.IO.Ports
         private const int POLLINTERVALINMILLISECONDS = 100;
 
         private const short POLLIN = 0x0001;
+        private const int EINTR = 4;
         private const int TCIFLUSH = 0;
         private const int TCOFLUSH = 1;
 
@@ -303,6 +304,11 @@ namespace System.IO.Ports
                 int ready = poll(fds, (UIntPtr)1, POLLINTERVALINMILLISECONDS);
                 if (ready == 0)
                 {
+                    continue;
+                }
+                if (ready < 0 && Marshal.GetLastWin32Error() == EINTR)
+                {
+                    // A signal (Mono's garbage collector uses them) interrupted the wait.
                     continue;
                 }
                 if (ready < 0 || (fds[0].revents & POLLIN) == 0)

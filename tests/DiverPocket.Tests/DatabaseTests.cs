@@ -9,6 +9,10 @@ using Mono.Data.Sqlite;
 using Telnetia.DiverPocket.DB;
 using Xunit;
 
+// The program's singletons (DataDB, the controllers) are made without locking for one UI thread,
+// so the test classes must not run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DiverPocket.Tests
 {
     /// <summary>
@@ -183,6 +187,7 @@ namespace DiverPocket.Tests
 
             Assert.Equal(freshSchema, Dump(file));
             Assert.Contains("|4.2|", freshSchema);
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -24,6 +24,7 @@ namespace System.IO.Ports
         private const int POLLINTERVALINMILLISECONDS = 100;
 
         private const short POLLIN = 0x0001;
+        private const int EINTR = 4;
         private const int TCIFLUSH = 0;
         private const int TCOFLUSH = 1;
 
@@ -301,7 +302,9 @@ namespace System.IO.Ports
             {
                 fds[0].revents = 0;
                 int ready = poll(fds, (UIntPtr)1, POLLINTERVALINMILLISECONDS);
-                if (ready == 0)
+                // A signal (the runtime suspends threads with signals for garbage collection)
+                // interrupts poll with EINTR; that is no end of input.
+                if (ready == 0 || (ready < 0 && Marshal.GetLastWin32Error() == EINTR))
                 {
                     continue;
                 }

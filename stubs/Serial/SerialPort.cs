@@ -302,7 +302,9 @@ namespace System.IO.Ports
             {
                 fds[0].revents = 0;
                 int ready = poll(fds, (UIntPtr)1, POLLINTERVALINMILLISECONDS);
-                if (ready == 0)
+                // A signal (the runtime suspends threads with signals for garbage collection)
+                // interrupts poll with EINTR; that is no end of input.
+                if (ready == 0 || (ready < 0 && Marshal.GetLastWin32Error() == EINTR))
                 {
                     continue;
                 }

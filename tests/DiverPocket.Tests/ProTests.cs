@@ -143,6 +143,46 @@ namespace DiverPocket.Tests
             }
         }
 
+        /// <summary>
+        /// A 12CTD Diver at 21.5 degrees whose reference row holds the four solutions; its
+        /// calibration value is 1.409 in the 1.413 solution and 12.91 when 5.000 is started.
+        /// </summary>
+        private const string CtdDiver =
+            "type = 12\nname = CTD\nserial = 12345\ninstrument = 12345-0001\ncapacity = 16000\nbattery-used = 10\n"
+            + "location = CTD-WELL\nrate = M15\nmethod = T   \nstatus = STOPPED\npressure-range = 1000.000 cmH2O\n"
+            + "conductivity-range = 120.000 mS/cm\nparameter = PRESSURE | 0.000 | cmH2O | 1000.000\n"
+            + "temperature = 21.50\ncalibration-reference = 1.413 5.000 12.88 80.00\ncalibration-reading = 1.409 12.91 12.91 80.04\n";
+
+        [Fact(Skip = "The Diver stand-in does not answer U10, k10, y10 and %RC yet (see the pro helper's report).")]
+        public void CtdDiverIsCalibratedAndAWrongSolutionIsRefused()
+        {
+            using (new StandInDiver(CtdDiver))
+            {
+                CalibrationController cc = CalibrationController.GetInstance();
+                Assert.True(cc.Is12CTDDiverOr17CTD());
+                CalibrationEventArgs.CalibrationError? reason = null;
+                CalibrationEventHandler rejected = delegate(object sender, CalibrationEventArgs e) { reason = e.Reason; };
+                cc.Calibrating += rejected;
+                try
+                {
+                    // As frmCalibration runs it: init, the checked solutions in order, the result.
+                    Assert.True(cc.InitCalibration());
+                    Assert.True(cc.Calibrate(CalibrationSolution.Solution1Point413));
+                    Assert.Null(reason);
+                    Assert.False(cc.Calibrate(CalibrationSolution.Solution5Point000));
+                    Assert.Equal(CalibrationEventArgs.CalibrationError.WrongSolution, reason);
+                    Assert.True(cc.WriteResult());
+                }
+                finally
+                {
+                    cc.Calibrating -= rejected;
+                }
+                string cell;
+                Assert.True(LoggerController.GetInstance().ReadCellInCalibrationReferenceTable(out cell, Calibration.GetRowID4Writting(), Calibration.GetColumnID(CalibrationSolution.Solution1Point413)));
+                Assert.Equal("1.409", cell);
+            }
+        }
+
         [Fact]
         public void SamplingMethodEditedInTheStepsEditorIsSavedAndLoadedBack()
         {

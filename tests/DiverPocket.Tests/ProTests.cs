@@ -183,7 +183,8 @@ namespace DiverPocket.Tests
         {
             SamplingMethodController smc = SamplingMethodController.GetInstance();
             smc.SetTempMethodEmpty();
-            smc.TempMethod.DisplayName = "Pumping test P";
+            string name = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            smc.TempMethod.DisplayName = name;
             smc.TempMethod.BaseSampleRate = SamplingMethod.GenerateSampleRateCommandString("5", LoggerSampleRateUnit.Second);
 
             // Two steps typed into the editor of frmMethodSteps; each box raises the new sum.
@@ -202,12 +203,13 @@ namespace DiverPocket.Tests
             smc.SaveMethod();
 
             DataRowView saved = smc.LoadMethodList(MethodListCategory.NewTDEditor).Cast<DataRowView>()
-                .Single(r => (string)r["display_name"] == "Pumping test P");
+                .Single(r => (string)r["display_name"] == name);
             smc.SetTempMethodByShortName((string)saved["short_name"]);
             Assert.Equal("S05", smc.TempMethod.BaseSampleRate.Trim());
             Assert.Equal(8000, smc.TempMethod.MethodClusters.GetSamplingMethodCluster(1).NumberOfSamples);
             Assert.Equal(10, smc.TempMethod.MethodClusters.GetSamplingMethodCluster(1).NumberOfIntervals);
             Assert.Equal(0, smc.TempMethod.MethodClusters.GetSamplingMethodCluster(2).NumberOfSamples);
+            Assert.True(smc.DeleteSamplingMethod((string)saved["short_name"]));
         }
 
         [Fact]

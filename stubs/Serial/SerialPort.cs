@@ -308,11 +308,6 @@ namespace System.IO.Ports
                 {
                     continue;
                 }
-                if (ready < 0 && Marshal.GetLastWin32Error() == EINTR)
-                {
-                    // A signal (Mono's garbage collector uses them) interrupted the wait.
-                    continue;
-                }
                 if (ready < 0 || (fds[0].revents & POLLIN) == 0)
                 {
                     // The other end hung up (or poll failed): nothing more will come.

@@ -127,11 +127,6 @@ namespace Telnetia.Ms.Units.UnitConverter
             { Feet, 0.3048 }
         });
 
-        public static bool IsValidUnit(string strUnit)
-        {
-            return table.Contains(strUnit);
-        }
-
         public static double Convert(double nValue, string strFromUnit, string strToUnit)
         {
             return table.Convert(nValue, strFromUnit, strToUnit);

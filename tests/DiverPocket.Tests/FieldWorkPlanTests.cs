@@ -12,10 +12,7 @@ namespace DiverPocket.Tests
     /// <summary>
     /// The fieldwork-plan jobs through FieldWorkPlanController, on a plan file written into a new
     /// project folder (two locations, one monitoring point each, with the three planned actions).
-    /// The plan's path follows the current project, so these share a collection with the other
-    /// tests that change it.
     /// </summary>
-    [Collection("ProjectController")]
     public class FieldWorkPlanTests
     {
         private const string When = "2024-03-05T14:07:09";

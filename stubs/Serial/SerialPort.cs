@@ -302,13 +302,10 @@ namespace System.IO.Ports
             {
                 fds[0].revents = 0;
                 int ready = poll(fds, (UIntPtr)1, POLLINTERVALINMILLISECONDS);
-                if (ready == 0)
+                // A signal (the runtime suspends threads with signals for garbage collection)
+                // interrupts poll with EINTR; that is no end of input.
+                if (ready == 0 || (ready < 0 && Marshal.GetLastWin32Error() == EINTR))
                 {
-                    continue;
-                }
-                if (ready < 0 && Marshal.GetLastWin32Error() == EINTR)
-                {
-                    // A signal (Mono's garbage collector uses them) interrupted the wait.
                     continue;
                 }
                 if (ready < 0 || (fds[0].revents & POLLIN) == 0)

@@ -3,6 +3,9 @@
 // settings commands from its data file, keeps what is written (location, rate, method, altitude,
 // conductivity range, clock, start/stop, memory blocks written with M20) and serves its memory
 // image (data header, records, end byte) for M80 reads. Nothing is logged while it runs.
+// The calibration commands of LB.cs and LB4.cs (12CTD and 17CTD) are answered from the data
+// file's calibration keys: U10 temperature, %RC reference table cells (written cells are kept),
+// k10 calibration start, y10 calibration reading, M40 calibration history rows.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +20,8 @@ namespace DeviceStandIn
         private const int RAWFULLSCALE = 30000;
         private const int M80BLOCKSIZE = 128;
         private const int M20BLOCKSIZE = 32;
+        private const int M40BLOCKSIZE = 64;
+        private const int FIRSTCALIBRATIONCOLUMN = 2;
 
         public readonly DiverData Data;
 
@@ -29,6 +34,10 @@ namespace DeviceStandIn
         private TimeSpan clockOffset;
         private readonly byte[] memory;
         private readonly Dictionary<string, byte[]> blocks = new Dictionary<string, byte[]>();
+        // Reference table cells by the digits of their %RC code, e.g. "12" for row 1, column 2.
+        private readonly Dictionary<string, string> referenceCells = new Dictionary<string, string>();
+        private int calibrationColumn;
+        private readonly byte[] calibrationHistory;
 
         public Diver(DiverData data)
         {
@@ -41,6 +50,11 @@ namespace DeviceStandIn
             conductivityRange = ValueAndUnit(data.ConductivityRange);
             clockOffset = data.Clock.HasValue ? data.Clock.Value - DateTime.Now : TimeSpan.Zero;
             memory = BuildMemory();
+            for (int i = 0; i < data.CalibrationReferences.Count; i++)
+            {
+                referenceCells["1" + (FIRSTCALIBRATIONCOLUMN + i)] = data.CalibrationReferences[i];
+            }
+            calibrationHistory = BuildCalibrationHistory();
         }
 
         /// <summary>
@@ -95,7 +109,22 @@ namespace DeviceStandIn
                     return ReadMemory(Convert.ToInt32(text, 16));
                 case "M20":
                     return ReadOrWriteBlock(data);
+                case "U10":
+                    return Field(ValueAndUnit(Data.Temperature), code);
+                case "k10":
+                    // The start string holds the solution in 10 characters, then the digit of its
+                    // reference table column.
+                    calibrationColumn = text.Length > 10 && char.IsDigit(text[10]) ? text[10] - '0' : 0;
+                    return Field(text, code);
+                case "y10":
+                    return Field(CalibrationReading(), code);
+                case "M40":
+                    return ReadHistory(Convert.ToInt32(text, 16));
                 default:
+                    if (code.StartsWith("%"))
+                    {
+                        return ReadOrWriteCell(code, text);
+                    }
                     return null;
             }
         }
@@ -166,6 +195,63 @@ namespace DeviceStandIn
                 block = new byte[M20BLOCKSIZE];
             }
             return block;
+        }
+
+        /// <summary>
+        /// %RC with data writes the cell; the reply holds the kept cell (blank if never set) in its
+        /// first 5 characters.
+        /// </summary>
+        private byte[] ReadOrWriteCell(string code, string text)
+        {
+            string key = code.Substring(1);
+            if (text != "")
+            {
+                referenceCells[key] = text;
+            }
+            string cell;
+            referenceCells.TryGetValue(key, out cell);
+            return Field(Pad(cell ?? "", 5), code);
+        }
+
+        /// <summary>
+        /// The reading in the solution of the calibration started last, as a 10-character value
+        /// and the conductivity unit; blank before a calibration is started.
+        /// </summary>
+        private string CalibrationReading()
+        {
+            int index = calibrationColumn - FIRSTCALIBRATIONCOLUMN;
+            if (index < 0 || index >= Data.CalibrationReadings.Count)
+            {
+                return "";
+            }
+            string rangeValue, unit;
+            DiverData.SplitValueAndUnit(Data.ConductivityRange, out rangeValue, out unit);
+            return Pad(Data.CalibrationReadings[index], 10) + Pad(unit, 6);
+        }
+
+        private byte[] ReadHistory(int offset)
+        {
+            byte[] block = new byte[M40BLOCKSIZE];
+            for (int i = 0; i < M40BLOCKSIZE; i++)
+            {
+                block[i] = offset + i < calibrationHistory.Length ? calibrationHistory[offset + i] : ERASEDBYTE;
+            }
+            return block;
+        }
+
+        /// <summary>
+        /// The calibration history table: one 64-byte row per calibration, its time
+        /// "yy/MM/dd HH:mm:ss" and its value in 10 characters, space-padded. Past the last row the
+        /// table reads as erased bytes.
+        /// </summary>
+        private byte[] BuildCalibrationHistory()
+        {
+            StringBuilder table = new StringBuilder();
+            foreach (KeyValuePair<DateTime, string> row in Data.CalibrationHistory)
+            {
+                table.Append(Pad(ClockText(row.Key) + Pad(row.Value, 10), M40BLOCKSIZE));
+            }
+            return DiverFrame.Latin1(table.ToString());
         }
 
         /// <summary>

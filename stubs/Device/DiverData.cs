@@ -4,6 +4,11 @@
 //   status, pressure-range, conductivity-range, altitude, clock, start,
 //   parameter = IDENTIFICATION | REFERENCE | UNIT | RANGE   (one line per parameter, in order)
 //   record = VALUE VALUE ...                                (one line per record, one value per parameter)
+// and for calibration (12CTD, 17CTD):
+//   temperature = VALUE UNIT                                (what U10 reads)
+//   calibration-reference = VALUE VALUE VALUE VALUE         (row 1 of the reference table, columns 2 to 5)
+//   calibration-reading = VALUE VALUE VALUE VALUE           (what y10 reads after k10 started column 2 to 5)
+//   calibration-history = yy/MM/dd HH:mm:ss | VALUE         (one line per row of the history table)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -50,6 +55,10 @@ namespace DeviceStandIn
         public DateTime? Start;
         public List<DiverParameter> Parameters = new List<DiverParameter>();
         public List<double[]> Records = new List<double[]>();
+        public string Temperature = "";
+        public List<string> CalibrationReferences = new List<string>();
+        public List<string> CalibrationReadings = new List<string>();
+        public List<KeyValuePair<DateTime, string>> CalibrationHistory = new List<KeyValuePair<DateTime, string>>();
 
         public static DiverData Load(string path)
         {
@@ -159,9 +168,38 @@ namespace DeviceStandIn
                     }
                     Records.Add(record);
                     break;
+                case "temperature": Temperature = value; break;
+                case "calibration-reference": CalibrationReferences = ParseColumns(value); break;
+                case "calibration-reading": CalibrationReadings = ParseColumns(value); break;
+                case "calibration-history":
+                    string[] row = value.Split('|');
+                    if (row.Length != 2)
+                    {
+                        throw new FormatException("calibration-history = yy/MM/dd HH:mm:ss | VALUE");
+                    }
+                    ParseNumber(row[1].Trim());
+                    CalibrationHistory.Add(new KeyValuePair<DateTime, string>(ParseTime(row[0].Trim()), row[1].Trim()));
+                    break;
                 default:
                     throw new FormatException("unknown key " + key);
             }
+        }
+
+        /// <summary>
+        /// One number for each of the reference table columns 2 to 5, kept as written.
+        /// </summary>
+        private static List<string> ParseColumns(string value)
+        {
+            List<string> columns = new List<string>(value.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+            if (columns.Count != 4)
+            {
+                throw new FormatException("four values, for the columns 2 to 5");
+            }
+            foreach (string column in columns)
+            {
+                ParseNumber(column);
+            }
+            return columns;
         }
 
         /// <summary>

@@ -140,15 +140,17 @@ namespace DiverPocket.Tests
 
         /// <summary>
         /// A 12CTD Diver at 21.5 degrees whose reference row holds the four solutions; its
-        /// calibration value is 1.409 in the 1.413 solution and 12.91 when 5.000 is started.
+        /// calibration value is 1.409 in the 1.413 solution and 12.91 when 5.000 is started; its
+        /// history table holds two calibrations.
         /// </summary>
         private const string CtdDiver =
             "type = 12\nname = CTD\nserial = 12345\ninstrument = 12345-0001\ncapacity = 16000\nbattery-used = 10\n"
             + "location = CTD-WELL\nrate = M15\nmethod = T   \nstatus = STOPPED\npressure-range = 1000.000 cmH2O\n"
             + "conductivity-range = 120.000 mS/cm\nparameter = PRESSURE | 0.000 | cmH2O | 1000.000\n"
-            + "temperature = 21.50\ncalibration-reference = 1.413 5.000 12.88 80.00\ncalibration-reading = 1.409 12.91 12.91 80.04\n";
+            + "temperature = 21.50\ncalibration-reference = 1.413 5.000 12.88 80.00\ncalibration-reading = 1.409 12.91 12.91 80.04\n"
+            + "calibration-history = 24/01/15 10:30:00 | 1.404\ncalibration-history = 24/03/28 14:05:12 | 1.409\n";
 
-        [Fact(Skip = "The Diver stand-in does not answer U10, k10, y10 and %RC yet (see the pro helper's report).")]
+        [Fact]
         public void CtdDiverIsCalibratedAndAWrongSolutionIsRefused()
         {
             using (new StandInDiver(CtdDiver))
@@ -175,6 +177,22 @@ namespace DiverPocket.Tests
                 string cell;
                 Assert.True(LoggerController.GetInstance().ReadCellInCalibrationReferenceTable(out cell, Calibration.GetRowID4Writting(), Calibration.GetColumnID(CalibrationSolution.Solution1Point413)));
                 Assert.Equal("1.409", cell);
+            }
+        }
+
+        [Fact]
+        public void CalibrationHistoryIsReadUpToTheFirstEmptyRow()
+        {
+            using (new StandInDiver(CtdDiver))
+            {
+                // As frmCalibration.PopulateData builds the table for the chart.
+                DataTable dt = new DataTable();
+                dt.Columns.Add("Value", typeof(double));
+                dt.Columns.Add("DateAndTime", typeof(DateTime));
+                Assert.True(CalibrationHistoryController.GetInstance().GetCalibrationHistory(dt));
+                Assert.Equal(2, dt.Rows.Count);
+                Assert.Equal(1.409, (double)dt.Rows[1]["Value"]);
+                Assert.Equal(new DateTime(2024, 3, 28, 14, 5, 12), (DateTime)dt.Rows[1]["DateAndTime"]);
             }
         }
 

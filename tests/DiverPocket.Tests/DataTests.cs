@@ -136,7 +136,7 @@ namespace DiverPocket.Tests
                 logger.Downloading -= cancel;
             }
             byte[] data = File.ReadAllBytes(file);
-            Assert.True(data.Length < 112 + 2 * 84 + 2000 * 4 + 1);
+            Assert.True(data.Length < LoggerDataFile.GetStartOffsetOfDataBody(2) + 2000 * 4 + 1);
             Assert.NotEqual(LoggerCommand.DataEndByte, data[data.Length - 1]);
         }
 
@@ -145,6 +145,7 @@ namespace DiverPocket.Tests
         {
             NewProject(ExportFileType.MON);
             string file = Download(DiverFile(0));
+            Assert.Equal(0, new FileInfo(file).Length);
             logger.SaveToDB(file, false);
             Assert.False(logger.HasDataSeries());
         }

@@ -7,8 +7,10 @@
 # stubs/Device/examples/mini-diver.txt is used. The script seeds Mono's emulated registry so the
 # handheld's HKLM\Drivers\Active keys name COM5 as the USB cable adapter (PDA.GetPortNumber) and
 # COM6 as the radio dongle card (WirelessPort.GetPortNumber), starts socat + the device stand-in
-# on DIVERPOCKET_PORTS/COM5, runs the program under xvfb-run unless DISPLAY is set, and stops the
-# stand-ins when the program exits.
+# on DIVERPOCKET_PORTS/COM5 and the dongle stand-in on COM6 (radio password empty, two Divers
+# behind it: RADIO_DIVERS, default stubs/Device/examples/mini-diver.txt and td-diver.txt), runs
+# the program under xvfb-run unless DISPLAY is set, and stops the stand-ins when the program
+# exits.
 #
 # Environment: DIVERPOCKET_PORTS (default /tmp/diverpocket-ports) is the folder of the port links
 # the serial-port replacement (stubs/Serial/SerialPort.cs) opens; MONO_REGISTRY_PATH (default
@@ -77,6 +79,9 @@ start_device() {
     exit 1
 }
 start_device COM5 diver "${FILES[0]}"
+# The radio dongle and the Divers behind it (data files without spaces in their paths).
+RADIO_DIVERS="${RADIO_DIVERS:-$ROOT/stubs/Device/examples/mini-diver.txt $ROOT/stubs/Device/examples/td-diver.txt}"
+start_device COM6 dongle $RADIO_DIVERS
 
 cd "$APPDIR"
 if [ -n "$DISPLAY" ]; then

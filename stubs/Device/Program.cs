@@ -1,11 +1,13 @@
 // Stand-in for the devices DiverPocket talks to over a serial line, which do not exist here. Mode
-// "diver" plays one Diver on the cable. socat joins the program's standard input and output to
-// the pseudo-terminal that the program under test opens as its COM port, e.g.
+// "diver" plays one Diver on the cable; mode "dongle" plays the radio dongle with one or more
+// Divers behind it (one data file each; -key gives the radio key they all start with, default
+// empty, padded with spaces to 16 characters as the program pads its password). socat joins the
+// program's standard input and output to the pseudo-terminal that the program under test opens
+// as its COM port, e.g.
 //   socat pty,link=$DIR/COM5,raw,echo=0 EXEC:"mono DeviceStandIn.exe diver examples/mini-diver.txt"
-// What the Diver is and holds comes from the data file (see DiverData.cs and examples/). Another
-// link (e.g. the radio dongle, with the Divers behind it answering through Diver.Answer) is added
-// as another mode here.
+// What the Diver is and holds comes from the data file (see DiverData.cs and examples/).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace DeviceStandIn
@@ -37,6 +39,29 @@ namespace DeviceStandIn
                             + ", " + diver.Data.Records.Count + " records");
                         new CableLink(diver, input, output, log).Run();
                         return 0;
+                    case "dongle":
+                        int first = 1;
+                        string key = "";
+                        if (args.Length > 2 && args[1] == "-key")
+                        {
+                            key = args[2];
+                            first = 3;
+                        }
+                        if (args.Length <= first)
+                        {
+                            return Usage(log);
+                        }
+                        byte[] radioKey = DiverFrame.Latin1(key.PadRight(RadioDiver.KEYLENGTH).Substring(0, RadioDiver.KEYLENGTH));
+                        List<RadioDiver> divers = new List<RadioDiver>();
+                        for (int i = first; i < args.Length; i++)
+                        {
+                            RadioDiver radioDiver = new RadioDiver(new Diver(DiverData.Load(args[i])), divers.Count, radioKey);
+                            divers.Add(radioDiver);
+                            log.WriteLine("dongle stand-in: Diver type " + radioDiver.Diver.Data.TypeId + ", serial " + radioDiver.Diver.Data.SerialNumber
+                                + ", radio address " + radioDiver.AddressText + ", link quality " + radioDiver.LinkQuality);
+                        }
+                        new DongleLink(divers, input, output, log).Run();
+                        return 0;
                     default:
                         return Usage(log);
                 }
@@ -51,6 +76,7 @@ namespace DeviceStandIn
         private static int Usage(TextWriter log)
         {
             log.WriteLine("usage: DeviceStandIn.exe diver DATAFILE   (talks on standard input/output)");
+            log.WriteLine("       DeviceStandIn.exe dongle [-key KEY] DATAFILE...");
             return 1;
         }
     }

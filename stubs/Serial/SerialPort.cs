@@ -24,6 +24,7 @@ namespace System.IO.Ports
         private const int POLLINTERVALINMILLISECONDS = 100;
 
         private const short POLLIN = 0x0001;
+        private const int EINTR = 4;
         private const int TCIFLUSH = 0;
         private const int TCOFLUSH = 1;
 
@@ -301,7 +302,9 @@ namespace System.IO.Ports
             {
                 fds[0].revents = 0;
                 int ready = poll(fds, (UIntPtr)1, POLLINTERVALINMILLISECONDS);
-                if (ready == 0)
+                // A signal (Mono stops threads with signals for its garbage collector) interrupts
+                // poll with EINTR; that is no error, poll is called again.
+                if (ready == 0 || (ready < 0 && Marshal.GetLastWin32Error() == EINTR))
                 {
                     continue;
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using DiverPocket.BL;
 using Microsoft.Win32;
 using Xunit;
 
@@ -24,6 +25,7 @@ namespace DiverPocket.Tests
 
         private readonly Process socat;
         private readonly string link;
+        private readonly StreamWriter log;
 
         private StandInDevice(string link, string secondAddress)
         {
@@ -34,7 +36,19 @@ namespace DiverPocket.Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardError = true;
             socat = Process.Start(psi);
-            socat.ErrorDataReceived += delegate { };
+            // What the stand-in tells on its error output goes to PORT.log, as with run.sh.
+            log = new StreamWriter(link + ".log");
+            log.AutoFlush = true;
+            socat.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
+            {
+                if (e.Data != null)
+                {
+                    lock (log)
+                    {
+                        log.WriteLine(e.Data);
+                    }
+                }
+            };
             socat.BeginErrorReadLine();
             for (int i = 0; i < 50 && !File.Exists(link); i++)
             {
@@ -101,6 +115,20 @@ namespace DiverPocket.Tests
             PDA.GetInstance().USBPortSelected = true;
         }
 
+        /// <summary>
+        /// Puts the handheld's coredll stand-in beside the test host's shadow copy of
+        /// DiverPocket.exe, where Mono looks for the libcoredll.so its dllmap names (jobs such as
+        /// saving a download keep the handheld awake through it).
+        /// </summary>
+        public static void CopyCoredllBesideProgram()
+        {
+            string target = Path.Combine(Path.GetDirectoryName(typeof(PDA).Assembly.Location), "libcoredll.so");
+            if (!File.Exists(target))
+            {
+                File.Copy(Path.Combine(Path.GetDirectoryName(new Uri(typeof(PDA).Assembly.CodeBase).LocalPath), "libcoredll.so"), target);
+            }
+        }
+
         public static void RemovePort()
         {
             Registry.LocalMachine.DeleteSubKeyTree(REGISTRYKEY, false);
@@ -132,6 +160,10 @@ namespace DiverPocket.Tests
                 socat.Kill();
             }
             socat.WaitForExit();
+            lock (log)
+            {
+                log.Close();
+            }
             File.Delete(link);
         }
     }

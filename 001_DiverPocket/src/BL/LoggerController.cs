@@ -816,6 +816,7 @@ namespace DiverPocket.BL
                 if (ReadLoggerSettings())
                 {
                     (selectDivers[i] as SelectedDiver).RightForReadLoggerSettings = true;
+                    (selectDivers[i] as SelectedDiver).SerialNumber = m_logger.SerialNumber;
                     // The header is read after ReadSettings so that TypeID, MemoryLeft and
                     // Capacity belong to the diver just connected.
                     this.ReadDataFileHeaderOnly(out bytesHeaderBuffer);

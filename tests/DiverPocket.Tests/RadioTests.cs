@@ -1,0 +1,121 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DiverPocket.BL;
+using Telnetia.DiverPocket.DB;
+using Xunit;
+
+namespace DiverPocket.Tests
+{
+    /// <summary>
+    /// The radio jobs through ZigBeeController and ZigBeeConnection against the dongle stand-in
+    /// with the two example Divers behind it (mini-diver.txt: serial 41207 at WELL-NORTH-01, heard
+    /// best; td-diver.txt: serial 07310 at PIEZO-SOUTH-7).
+    /// </summary>
+    [Collection(StandInDevice.Collection)]
+    public class RadioTests : IDisposable
+    {
+        private const string KEY = "radio1";
+        private readonly StandInDevice dongle;
+        private readonly ZigBeeController zigBee;
+
+        public RadioTests()
+        {
+            ApplicationController.GetInstance();
+            StandInDevice.SeedPort();
+            StandInDevice.CopyCoredllBesideProgram();
+            dongle = StandInDevice.Dongle(KEY, Path.Combine("examples", "mini-diver.txt"), Path.Combine("examples", "td-diver.txt"));
+            zigBee = ZigBeeController.GetInstance();
+        }
+
+        public void Dispose()
+        {
+            if (zigBee.DongleStarted)
+            {
+                zigBee.ShutdownDongle();
+            }
+            dongle.Dispose();
+            StandInDevice.RemovePort();
+        }
+
+        /// <summary>
+        /// Scans as the Search button does, until the expected number of Divers is listed (each
+        /// call counts as one look, as the diver-list timer's are).
+        /// </summary>
+        private UnpackedRadioDiverPair[] Scan(string key, int expected)
+        {
+            Assert.True(zigBee.InitializeDongle(key, false));
+            UnpackedRadioDiverPair[] list = zigBee.GetDiverList();
+            for (int i = 0; i < 20 && list.Length < expected; i++)
+            {
+                Thread.Sleep(1000);
+                list = zigBee.GetDiverList();
+            }
+            return list;
+        }
+
+        [Fact]
+        public void TheScanListsBothDiversWithLocationAndSignal()
+        {
+            UnpackedRadioDiverPair[] list = Scan(KEY, 2);
+
+            Assert.Equal(2, list.Length);
+            UnpackedRadioDiverPair north = list.Single(d => d.LocationOfConnectedLogger.Trim() == "WELL-NORTH-01");
+            UnpackedRadioDiverPair south = list.Single(d => d.LocationOfConnectedLogger.Trim() == "PIEZO-SOUTH-7");
+            // Link quality 230 and 150 of 255.
+            Assert.Equal(90, north.StrengthOfSignal);
+            Assert.Equal(58, south.StrengthOfSignal);
+            Assert.NotEqual(north.AddressIEEE, south.AddressIEEE);
+        }
+
+        [Fact]
+        public void AConnectedDiverAnswersACommandOverRadio()
+        {
+            UnpackedRadioDiverPair north = Scan(KEY, 2).Single(d => d.LocationOfConnectedLogger.Trim() == "WELL-NORTH-01");
+            Assert.True(zigBee.ConnectRadio(north.AddressIEEE));
+
+            // The first memory block: its reply (135 bytes) comes in two radio fragments.
+            LoggerCommand cmd = new LoggerCommand();
+            cmd.Construct("M80", "00000");
+            byte[] reply;
+            zigBee.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataOffset, cmd.ExpectedDataLength, out reply);
+
+            Assert.Equal(cmd.ExpectedDataLength, reply.Length);
+            Assert.Equal("\u0001M80\u0002\u00FF\u00FF\u00FFWELL-NORTH-01", new string(reply.Take(21).Select(b => (char)b).ToArray()));
+        }
+    
+        [Fact]
+        public void AMultiDownloadStoresOneSeriesPerDiver()
+        {
+            ProjectController pc = ProjectController.GetInstance();
+            pc.CreateProject("radio" + Guid.NewGuid().ToString("N"));
+            pc.TempProject.ProjectFolder = Path.GetTempPath();
+            Assert.True(pc.Save());
+            UnpackedRadioDiverPair[] list = Scan(KEY, 2);
+            Assert.Equal(2, list.Length);
+
+            // As the form's multi-download button does.
+            zigBee.InitializeMultiDownloading();
+            foreach (UnpackedRadioDiverPair diver in list)
+            {
+                SelectedDiver selected = new SelectedDiver();
+                selected.IEEEAddr = diver.AddressIEEE;
+                selected.LocationCode = diver.LocationOfConnectedLogger;
+                zigBee.SelectedDivers.Add(selected);
+            }
+            zigBee.IsMultiDownloading = true;
+            zigBee.DownloadDataFromDivers();
+
+            Assert.All(zigBee.SelectedDivers.Cast<SelectedDiver>(), d => Assert.True(d.DataEnd));
+            DataTable series = new DataTable();
+            DataDB.GetInstance().GetDataSeriesList(pc.GetCurrentProjectID(), series);
+            Assert.Equal(2, series.Rows.Count);
+            // Each data file is named after its Diver's location and serial number.
+            string[] files = series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0])))).ToArray();
+            Assert.Contains(files, f => f.StartsWith("WELL-NORTH-01_") && f.EndsWith("_41207.DAT"));
+            Assert.Contains(files, f => f.StartsWith("PIEZO-SOUTH-7_") && f.EndsWith("_07310.DAT"));
+        }
+    }
+}

@@ -302,8 +302,8 @@ namespace System.IO.Ports
             {
                 fds[0].revents = 0;
                 int ready = poll(fds, (UIntPtr)1, POLLINTERVALINMILLISECONDS);
-                // A signal (Mono stops threads with signals for its garbage collector) interrupts
-                // poll with EINTR; that is no error, poll is called again.
+                // A signal (the runtime suspends threads with signals for garbage collection)
+                // interrupts poll with EINTR; that is no end of input.
                 if (ready == 0 || (ready < 0 && Marshal.GetLastWin32Error() == EINTR))
                 {
                     continue;

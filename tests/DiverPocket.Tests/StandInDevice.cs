@@ -18,14 +18,18 @@ namespace DiverPocket.Tests
     internal sealed class StandInDevice : IDisposable
     {
         public const string Collection = "Device stand-in";
-        private const string REGISTRYKEY = @"Drivers\Active\DiverPocketTests";
-        private const string RADIOREGISTRYKEY = @"Drivers\Active\DiverPocketTestsRadio";
         /// <summary>The port the registry names as the radio dongle card.</summary>
         public const string RadioPort = "COM16";
+        // Per test process, so test runs side by side do not share ports or registry entries.
+        private static readonly string ProcessTag = "diverpocket-test-" + Process.GetCurrentProcess().Id;
+        private static readonly string RegistryKeyName = @"Drivers\Active\" + ProcessTag;
+        private static readonly string RadioRegistryKeyName = RegistryKeyName + "-radio";
 
         private readonly Process socat;
         private readonly string link;
         private readonly StreamWriter log;
+        // Set when the stand-in has read its data files and reports itself on its error output.
+        private readonly ManualResetEvent ready = new ManualResetEvent(false);
 
         private StandInDevice(string link, string secondAddress)
         {
@@ -41,6 +45,10 @@ namespace DiverPocket.Tests
             log.AutoFlush = true;
             socat.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
             {
+                if (e.Data != null && (e.Data.StartsWith("diver stand-in:") || e.Data.StartsWith("dongle stand-in:")))
+                {
+                    ready.Set();
+                }
                 if (e.Data != null)
                 {
                     lock (log)
@@ -60,7 +68,7 @@ namespace DiverPocket.Tests
         /// <summary>The Diver stand-in with a data file (a path under stubs/Device or absolute).</summary>
         public static StandInDevice Diver(string dataFile)
         {
-            return new StandInDevice(PortFile(), "EXEC:mono " + StandInExe() + " diver " + Path.Combine(RepoRoot(), "stubs", "Device", dataFile));
+            return Started(new StandInDevice(PortFile(), "EXEC:mono " + StandInExe() + " diver " + Path.Combine(RepoRoot(), "stubs", "Device", dataFile)));
         }
 
         /// <summary>
@@ -74,7 +82,13 @@ namespace DiverPocket.Tests
             {
                 command += " " + Path.Combine(RepoRoot(), "stubs", "Device", dataFile);
             }
-            return new StandInDevice(Path.Combine(Environment.GetEnvironmentVariable("DIVERPOCKET_PORTS"), RadioPort), command);
+            return Started(new StandInDevice(Path.Combine(Environment.GetEnvironmentVariable("DIVERPOCKET_PORTS"), RadioPort), command));
+        }
+
+        private static StandInDevice Started(StandInDevice device)
+        {
+            Assert.True(device.ready.WaitOne(20000), "the stand-in did not start");
+            return device;
         }
 
         /// <summary>A shell command talking on the port (no ',' or ':' in it).</summary>
@@ -92,8 +106,8 @@ namespace DiverPocket.Tests
 
         /// <summary>
         /// Seeds the registry as the start script does: Drivers\Active entries naming COM15 as the
-        /// USB cable adapter and COM16 as the radio dongle card, and a ports folder of the tests'
-        /// own.
+        /// USB cable adapter and COM16 as the radio dongle card, and a ports folder of the test
+        /// process's own.
         /// </summary>
         public static void SeedPort()
         {
@@ -101,14 +115,14 @@ namespace DiverPocket.Tests
             {
                 Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "diverpocket-test-registry"));
             }
-            string ports = Path.Combine(Path.GetTempPath(), "diverpocket-test-ports");
+            string ports = Path.Combine(Path.GetTempPath(), ProcessTag + "-ports");
             Directory.CreateDirectory(ports);
             Environment.SetEnvironmentVariable("DIVERPOCKET_PORTS", ports);
-            RegistryKey key = Registry.LocalMachine.CreateSubKey(REGISTRYKEY);
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryKeyName);
             key.SetValue("Name", "COM15:");
             key.SetValue("Key", @"Drivers\USB\FTDI_DEVICE");
             key.Close();
-            key = Registry.LocalMachine.CreateSubKey(RADIOREGISTRYKEY);
+            key = Registry.LocalMachine.CreateSubKey(RadioRegistryKeyName);
             key.SetValue("Name", RadioPort + ":");
             key.SetValue("Key", @"Drivers\PCMCIA\Fennovik_Water_Services-Diver-DXD-41A1");
             key.Close();
@@ -131,8 +145,9 @@ namespace DiverPocket.Tests
 
         public static void RemovePort()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(REGISTRYKEY, false);
-            Registry.LocalMachine.DeleteSubKeyTree(RADIOREGISTRYKEY, false);
+            Registry.LocalMachine.DeleteSubKeyTree(RegistryKeyName, false);
+            Registry.LocalMachine.DeleteSubKeyTree(RadioRegistryKeyName, false);
+            Directory.Delete(Environment.GetEnvironmentVariable("DIVERPOCKET_PORTS"), true);
         }
 
         /// <summary>The file of the port the program opens (the first adapter in the registry).</summary>

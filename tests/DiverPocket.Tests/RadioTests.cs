@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using DiverPocket.BL;
 using Telnetia.DiverPocket.DB;
+using Telnetia.Exceptions.BL;
 using Xunit;
 
 namespace DiverPocket.Tests
@@ -116,6 +117,28 @@ namespace DiverPocket.Tests
             string[] files = series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0])))).ToArray();
             Assert.Contains(files, f => f.StartsWith("WELL-NORTH-01_") && f.EndsWith("_41207.DAT"));
             Assert.Contains(files, f => f.StartsWith("PIEZO-SOUTH-7_") && f.EndsWith("_07310.DAT"));
+        }
+    
+        [Fact]
+        public void AChangedRadioPasswordOpensThatDiverAndNoLongerTheOldOne()
+        {
+            UnpackedRadioDiverPair north = Scan(KEY, 2).Single(d => d.LocationOfConnectedLogger.Trim() == "WELL-NORTH-01");
+
+            Assert.True(zigBee.ChangeRadioPassword(north.AddressIEEE, "radio2"));
+            zigBee.ShutdownDongle();
+
+            // With the new password only the changed Diver answers; the other keeps the old one.
+            UnpackedRadioDiverPair[] list = Scan("radio2", 1);
+            Assert.Equal(new string[] { "WELL-NORTH-01" }, list.Select(d => d.LocationOfConnectedLogger.Trim()).ToArray());
+        }
+
+        [Fact]
+        public void WithoutTheDonglesPortTheStartFailsWithAnInvalidPort()
+        {
+            dongle.Dispose();
+
+            CommunicationException e = Assert.Throws<CommunicationException>(() => zigBee.InitializeDongle(KEY, false));
+            Assert.True(e.InvalidPort);
         }
     }
 }

@@ -26,7 +26,6 @@ namespace DiverPocket.Tests
         {
             ApplicationController.GetInstance();
             StandInDevice.SeedPort();
-            StandInDevice.CopyCoredllBesideProgram();
             dongle = StandInDevice.Dongle(KEY, Path.Combine("examples", "mini-diver.txt"), Path.Combine("examples", "td-diver.txt"));
             zigBee = ZigBeeController.GetInstance();
         }

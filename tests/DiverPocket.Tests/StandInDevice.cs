@@ -129,20 +129,6 @@ namespace DiverPocket.Tests
             PDA.GetInstance().USBPortSelected = true;
         }
 
-        /// <summary>
-        /// Puts the handheld's coredll stand-in beside the test host's shadow copy of
-        /// DiverPocket.exe, where Mono looks for the libcoredll.so its dllmap names (jobs such as
-        /// saving a download keep the handheld awake through it).
-        /// </summary>
-        public static void CopyCoredllBesideProgram()
-        {
-            string target = Path.Combine(Path.GetDirectoryName(typeof(PDA).Assembly.Location), "libcoredll.so");
-            if (!File.Exists(target))
-            {
-                File.Copy(Path.Combine(Path.GetDirectoryName(new Uri(typeof(PDA).Assembly.CodeBase).LocalPath), "libcoredll.so"), target);
-            }
-        }
-
         public static void RemovePort()
         {
             Registry.LocalMachine.DeleteSubKeyTree(RegistryKeyName, false);

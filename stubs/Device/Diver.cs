@@ -6,6 +6,10 @@
 // The calibration commands of LB.cs and LB4.cs (12CTD and 17CTD) are answered from the data
 // file's calibration keys: U10 temperature, %RC reference table cells (written cells are kept),
 // k10 calibration start, y10 calibration reading, M40 calibration history rows.
+// The actual-value commands of LoggerImgMethod.cs and LB*.cs are answered from the data file's
+// actual values (its last record when it gives none): G28 and G32 the values of the first two or
+// three parameters in 10 characters each, then the clock; I14/V10 name and value with unit of the
+// first parameter, J14/U10 of the second, i14/v10 of the third of three, else of the second.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -110,7 +114,19 @@ namespace DeviceStandIn
                 case "M20":
                     return ReadOrWriteBlock(data);
                 case "U10":
-                    return Field(ValueAndUnit(Data.Temperature), code);
+                    return Field(Data.Temperature != "" ? ValueAndUnit(Data.Temperature) : ActualValueAndUnit(1), code);
+                case "G28":
+                    return Field(ActualValue(0) + ActualValue(1) + ClockText(DateTime.Now + clockOffset), code);
+                case "G32":
+                    return Field(ActualValue(0) + ActualValue(1) + ActualValue(2) + ClockText(DateTime.Now + clockOffset), code);
+                case "I14":
+                case "J14":
+                case "i14":
+                    int named = ActualIndex(code);
+                    return Field(named < Data.Parameters.Count ? Data.Parameters[named].Identification : "", code);
+                case "V10":
+                case "v10":
+                    return Field(ActualValueAndUnit(ActualIndex(code)), code);
                 case "k10":
                     // The start string holds the solution in 10 characters, then the digit of its
                     // reference table column.
@@ -148,6 +164,39 @@ namespace DeviceStandIn
             string value, unit;
             DiverData.SplitValueAndUnit(text, out value, out unit);
             return value.PadRight(10) + unit.PadRight(6);
+        }
+
+        /// <summary>
+        /// The parameter an actual-value command reads: I14/V10 the first, J14 the second, i14/v10
+        /// the third of three parameters, else the second.
+        /// </summary>
+        private int ActualIndex(string code)
+        {
+            switch (code[0])
+            {
+                case 'I':
+                case 'V':
+                    return 0;
+                case 'J':
+                    return 1;
+                default:
+                    return Data.Parameters.Count > 2 ? 2 : 1;
+            }
+        }
+
+        /// <summary>
+        /// What parameter k measures now in 10 characters: the data file's actual value, else the
+        /// last record's; blank when there is neither.
+        /// </summary>
+        private string ActualValue(int k)
+        {
+            double[] actual = Data.Actual ?? (Data.Records.Count > 0 ? Data.Records[Data.Records.Count - 1] : null);
+            return Pad(actual != null && k < actual.Length ? actual[k].ToString("0.000", CultureInfo.InvariantCulture) : "", 10);
+        }
+
+        private string ActualValueAndUnit(int k)
+        {
+            return ActualValue(k) + Pad(k < Data.Parameters.Count ? Data.Parameters[k].Unit : "", 6);
         }
 
         private static string ClockText(DateTime time)

@@ -4,6 +4,7 @@
 //   status, pressure-range, conductivity-range, altitude, clock, start,
 //   parameter = IDENTIFICATION | REFERENCE | UNIT | RANGE   (one line per parameter, in order)
 //   record = VALUE VALUE ...                                (one line per record, one value per parameter)
+//   actual = VALUE VALUE ...                                (what it measures now; the last record if not given)
 // and for calibration (12CTD, 17CTD):
 //   temperature = VALUE UNIT                                (what U10 reads)
 //   calibration-reference = VALUE VALUE VALUE VALUE         (row 1 of the reference table, columns 2 to 5)
@@ -55,6 +56,7 @@ namespace DeviceStandIn
         public DateTime? Start;
         public List<DiverParameter> Parameters = new List<DiverParameter>();
         public List<double[]> Records = new List<double[]>();
+        public double[] Actual;
         public string Temperature = "";
         public List<string> CalibrationReferences = new List<string>();
         public List<string> CalibrationReadings = new List<string>();
@@ -121,6 +123,10 @@ namespace DeviceStandIn
                     throw new DataFileException(path + ": each record needs one value per parameter");
                 }
             }
+            if (data.Actual != null && data.Actual.Length != data.Parameters.Count)
+            {
+                throw new DataFileException(path + ": actual needs one value per parameter");
+            }
             return data;
         }
 
@@ -160,13 +166,21 @@ namespace DeviceStandIn
                     Parameters.Add(parameter);
                     break;
                 case "record":
+                case "actual":
                     string[] values = value.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     double[] record = new double[values.Length];
                     for (int i = 0; i < values.Length; i++)
                     {
                         record[i] = ParseNumber(values[i]);
                     }
-                    Records.Add(record);
+                    if (key == "actual")
+                    {
+                        Actual = record;
+                    }
+                    else
+                    {
+                        Records.Add(record);
+                    }
                     break;
                 case "temperature": Temperature = value; break;
                 case "calibration-reference": CalibrationReferences = ParseColumns(value); break;

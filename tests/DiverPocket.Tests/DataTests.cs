@@ -276,5 +276,45 @@ namespace DiverPocket.Tests
                 form.Dispose();
             }
         }
+
+        [Fact]
+        public void ActualValuesOfATypeFourteenDiverShowAndAManualMeasurementIsStored()
+        {
+            NewProject(ExportFileType.MON);
+            string file = DiverFile(22);
+            // The actual values are converted by their unit, which must be one the program knows.
+            File.WriteAllText(file, File.ReadAllText(file).Replace("| C |", "| °C |") + "clock = 24/05/02 09:30:00\n");
+            DateTime clock = new DateTime(2024, 5, 2, 9, 30, 0);
+            ManualMeasurementController manual = ManualMeasurementController.GetInstance();
+            using (StandInDevice.Diver(file))
+            {
+                logger.ReadSettings(out _, out _, out _, out _, out _, out _, out _, out _, out _, out _, out _,
+                    out _, out _, out _, out _, out _, out _);
+                manual.ReadActualValues();
+            }
+
+            // G28 gives the last record's values at the Diver's clock, V10 and v10 their units.
+            DataRow[] rows = manual.ActualValues.Rows.Cast<DataRow>().ToArray();
+            ValueUnit pressure = InApplicationUnit(1050 + 7 * 21, "cmH2O", ParameterType.DiverPressure);
+            ValueUnit temperature = InApplicationUnit(10 + 0.1 * 21, UnitConvertWrapper.Celsius, ParameterType.Temperature);
+            Assert.Equal(new object[] { "PRESSURE", Convert.ToDecimal(pressure.Value.ToString("F3")), pressure.GuiUnit }, rows[0].ItemArray.Take(3));
+            Assert.Equal(new object[] { "TEMPERATURE", Convert.ToDecimal(temperature.Value.ToString("F3")), temperature.GuiUnit }, rows[1].ItemArray.Take(3));
+            Assert.All(rows, row => Assert.InRange((DateTime)row[3], clock, clock.AddMinutes(1)));
+
+            manual.Save(25.5m, 1013.25m, 4.2m, (decimal)rows[0][1]);
+            string db = Path.Combine(Path.GetDirectoryName(typeof(DataDB).Assembly.Location), "TELNETIA.sdf");
+            using (Mono.Data.Sqlite.SqliteConnection c = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + db))
+            {
+                c.Open();
+                Mono.Data.Sqlite.SqliteCommand cmd = c.CreateCommand();
+                cmd.CommandText = "SELECT cable_length, barometer, manual_value, logger_value FROM ManualMeasurements ORDER BY manual_measurement_id DESC LIMIT 1";
+                using (Mono.Data.Sqlite.SqliteDataReader r = cmd.ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    Assert.Equal(new[] { 25.5, 1013.25, 4.2, (double)(decimal)rows[0][1] },
+                        new[] { r.GetDouble(0), r.GetDouble(1), r.GetDouble(2), r.GetDouble(3) });
+                }
+            }
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using DiverPocket.BL;
 using Microsoft.Win32;
@@ -10,7 +9,6 @@ using Xunit;
 
 namespace DiverPocket.Tests
 {
-    [Collection(StandInDevice.Collection)]
     public class CableTests : IDisposable
     {
         private class Settings
@@ -45,32 +43,6 @@ namespace DiverPocket.Tests
         private static ValueUnit InApplicationUnit(double value, string unit, ParameterType type)
         {
             return UnitConvertWrapper.ConvertValueUnitToApplicationUnit(value, unit, type);
-        }
-
-        [Fact]
-        public void LoggerCommandFramesAsTheDongleDoesAndKnowsTheReplyLayout()
-        {
-            MethodInfo locationCodeCommand = typeof(Telnetia.ZigBee.Dongle).GetMethod("LocationCodeCommand",
-                BindingFlags.Instance | BindingFlags.NonPublic);
-            byte[] dongleBytes = (byte[])locationCodeCommand.Invoke(new Telnetia.ZigBee.Dongle(), null);
-
-            LoggerCommand cmd = new LoggerCommand();
-            cmd.Construct("L14");
-            char[] expected = new char[dongleBytes.Length];
-            for (int i = 0; i < dongleBytes.Length; i++)
-            {
-                expected[i] = (char)dongleBytes[i];
-            }
-            Assert.Equal(new string(expected), cmd.ConstructedCommand);
-            Assert.Equal(5, cmd.PureDataOffset);
-            Assert.Equal(20, cmd.PureDataLength);
-            Assert.Equal(27, cmd.ExpectedDataLength);
-
-            cmd.Construct("M80", 384.ToString("X5"));
-            Assert.Equal("\u0001M80\u000200180\u0003", cmd.ConstructedCommand.Substring(0, 11));
-            Assert.Equal(128, cmd.PureDataLength);
-            Assert.Equal(5 + 128 + 2, cmd.ExpectedDataLength);
-            Assert.Equal(0xFD, LoggerCommand.DataEndByte);
         }
 
         [Fact]

@@ -18,7 +18,6 @@ namespace DiverPocket.Tests
     /// LoggerController into a new project, then listed, exported and deleted through
     /// DataController, and the Data tab's check boxes on the main form.
     /// </summary>
-    [Collection(StandInDevice.Collection)]
     public class DataTests : IDisposable
     {
         private static readonly DateTime Start = new DateTime(2024, 5, 1, 12, 0, 0);

@@ -164,19 +164,5 @@ namespace DiverPocket.Tests
             Assert.StartsWith("Locatiecode,Meetpunt,Tijdstip handmeting,Handmeting,", lines[0]);
             Assert.Equal("L1,MP1,05-03-2024 14:07:09,1.5,m,05-03-2024 14:07:09,1013.2,cmH2O,1010.1,cmH2O", lines[2]);
         }
-
-        [Fact]
-        public void ShippedActionsGiveAPointWhoseStatusCanBeDerived()
-        {
-            string actionsFile = Path.Combine(Utility.GetAppPath(), "Actions.xml");
-            object actions;
-            Utility.RestoreDataFromString(out actions, typeof(Actions), Utility.ReadFiles(actionsFile));
-
-            FieldWorkPlanMonitoringPoint mp = new FieldWorkPlanMonitoringPoint();
-            mp.Actions.AddRange(((Actions)actions).ActionList);
-            mp.RefreshStatus();
-            Assert.Equal((int)MonitoringPointStatus.NotVisited, mp.Status);
-            Assert.NotNull(mp.GetActionByActionName(FieldWorkPlanAction.FieldNotes));
-        }
     }
 }

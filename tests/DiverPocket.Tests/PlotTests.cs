@@ -9,17 +9,25 @@ namespace DiverPocket.Tests
     /// <summary>
     /// The plot job's controller on a series stored the way a download stores it.
     /// </summary>
-    public class PlotTests
+    public class PlotTests : IDisposable
     {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "plottest" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
         /// <summary>
         /// Stores a pressure and temperature series of a type 10 Diver (pressure in mH2O) with
         /// three records, through the calls the download makes; returns the series key.
         /// </summary>
-        internal static int StoreSeries()
+        private int StoreSeries()
         {
             ProjectController pc = ProjectController.GetInstance();
             pc.CreateProject("plot" + Guid.NewGuid().ToString("N"));
-            pc.TempProject.ProjectFolder = Path.GetTempPath();
+            pc.TempProject.ProjectFolder = folder;
+            Directory.CreateDirectory(folder);
             Assert.True(pc.Save());
 
             int loggerID, seriesID, pressureID, temperatureID;

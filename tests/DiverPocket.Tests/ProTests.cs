@@ -1,9 +1,7 @@
 using System;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using DiverPocket.BL;
 using Xunit;
 
@@ -13,61 +11,37 @@ namespace DiverPocket.Tests
     /// The Pro jobs (program, start/stop, calibration, sampling methods, licence) through their
     /// controllers, against the Diver stand-in (stubs/Device) on a pseudo-terminal made by socat.
     /// </summary>
-    public class ProTests
+    public class ProTests : IDisposable
     {
-        /// <summary>
-        /// socat links DIR/COM9 to a pseudo-terminal joined to the stand-in playing the Diver the
-        /// data file describes; the cable connection is pointed at COM9. Disposing stops socat.
-        /// </summary>
-        private sealed class StandInDiver : IDisposable
+        private readonly string dataFile = Path.Combine(Path.GetTempPath(), "protest" + Guid.NewGuid().ToString("N") + ".txt");
+
+        public ProTests()
         {
-            private readonly Process socat;
-            public readonly string Folder;
+            ApplicationController.GetInstance();
+            StandInDevice.SeedPort();
+        }
 
-            public StandInDiver(string data)
-            {
-                Folder = Path.Combine(Path.GetTempPath(), "pro" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(Folder);
-                File.WriteAllText(Path.Combine(Folder, "diver.txt"), data);
-                string standIn = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ProTests).Assembly.CodeBase).LocalPath),
-                    "../../../../../stubs/Device/bin/Debug/net48/DeviceStandIn.exe"));
-                string link = Path.Combine(Folder, "COM9");
-                socat = new Process();
-                socat.StartInfo = new ProcessStartInfo("socat", "pty,link=" + link + ",raw,echo=0 \"EXEC:mono "
-                    + standIn + " diver " + Path.Combine(Folder, "diver.txt") + "\"") { UseShellExecute = false, RedirectStandardError = true };
-                // The stand-in names its Diver on its error output once it listens.
-                ManualResetEvent listening = new ManualResetEvent(false);
-                socat.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
-                {
-                    if (e.Data != null && e.Data.StartsWith("diver stand-in:"))
-                    {
-                        listening.Set();
-                    }
-                };
-                socat.Start();
-                socat.BeginErrorReadLine();
-                try
-                {
-                    Assert.True(listening.WaitOne(30000));
-                    Environment.SetEnvironmentVariable("DIVERPOCKET_PORTS", Folder);
-                    PDA.GetInstance().USBPortSelected = false;
-                    PDA.GetInstance().SelectedPortNumber = 9;
-                    LoggerController.GetInstance().LoggerConnection = new SerialConnection();
-                    Assert.True(LoggerController.GetInstance().ReadLoggerSettings());
-                }
-                catch
-                {
-                    Dispose();
-                    throw;
-                }
-            }
+        public void Dispose()
+        {
+            File.Delete(dataFile);
+            StandInDevice.RemovePort();
+        }
 
-            public void Dispose()
+        /// <summary>The Diver stand-in playing the Diver the data describes, its settings read.</summary>
+        private StandInDevice Diver(string data)
+        {
+            File.WriteAllText(dataFile, data);
+            StandInDevice diver = StandInDevice.Diver(dataFile);
+            try
             {
-                socat.Kill();
-                socat.WaitForExit();
-                Directory.Delete(Folder, true);
+                Assert.True(LoggerController.GetInstance().ReadLoggerSettings());
             }
+            catch
+            {
+                diver.Dispose();
+                throw;
+            }
+            return diver;
         }
 
         private const string TdDiver =
@@ -94,7 +68,7 @@ namespace DiverPocket.Tests
         [Fact]
         public void ProgrammedSettingsAreReadBackFromTheDiver()
         {
-            using (new StandInDiver(TdDiver))
+            using (Diver(TdDiver))
             {
                 LoggerController lc = LoggerController.GetInstance();
                 // In the order of frmPDA.ProgramDiver.
@@ -118,7 +92,7 @@ namespace DiverPocket.Tests
         [Fact]
         public void DiverStartsInTheFutureAtProjectTimeAndStops()
         {
-            using (new StandInDiver(TdDiver))
+            using (Diver(TdDiver))
             {
                 LoggerController lc = LoggerController.GetInstance();
                 // Two hourly records from 24/02/20 00:00 continue at 02:00.
@@ -153,7 +127,7 @@ namespace DiverPocket.Tests
         [Fact]
         public void CtdDiverIsCalibratedAndAWrongSolutionIsRefused()
         {
-            using (new StandInDiver(CtdDiver))
+            using (Diver(CtdDiver))
             {
                 CalibrationController cc = CalibrationController.GetInstance();
                 Assert.True(cc.Is12CTDDiverOr17CTD());
@@ -183,7 +157,7 @@ namespace DiverPocket.Tests
         [Fact]
         public void CalibrationHistoryIsReadUpToTheFirstEmptyRow()
         {
-            using (new StandInDiver(CtdDiver))
+            using (Diver(CtdDiver))
             {
                 // As frmCalibration.PopulateData builds the table for the chart.
                 DataTable dt = new DataTable();

@@ -15,7 +15,6 @@ namespace DiverPocket.Tests
     /// with the two example Divers behind it (mini-diver.txt: serial 41207 at WELL-NORTH-01, heard
     /// best; td-diver.txt: serial 07310 at PIEZO-SOUTH-7).
     /// </summary>
-    [Collection(StandInDevice.Collection)]
     public class RadioTests : IDisposable
     {
         private const string KEY = "radio1";
@@ -71,19 +70,20 @@ namespace DiverPocket.Tests
         }
 
         [Fact]
-        public void AConnectedDiverAnswersACommandOverRadio()
+        public void AConnectedDiverGivesItsSettingsOverRadio()
         {
             UnpackedRadioDiverPair north = Scan(KEY, 2).Single(d => d.LocationOfConnectedLogger.Trim() == "WELL-NORTH-01");
-            Assert.True(zigBee.ConnectRadio(north.AddressIEEE));
 
-            // The first memory block: its reply (135 bytes) comes in two radio fragments.
-            LoggerCommand cmd = new LoggerCommand();
-            cmd.Construct("M80", "00000");
-            byte[] reply;
-            zigBee.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataOffset, cmd.ExpectedDataLength, out reply);
+            // As the Connect button does with the one checked row, then the Logger tab's Settings.
+            zigBee.SelectedUnpackedRadioDiverPair = new UnpackedRadioDiverPair(north.AddressIEEE, north.LocationOfConnectedLogger.Trim(), north.StrengthOfSignal);
+            Assert.True(zigBee.ConnectRadio(zigBee.SelectedUnpackedRadioDiverPair.AddressIEEE));
+            string serial, location;
+            Assert.True(LoggerController.GetInstance().ReadSettings(out _, out serial, out location, out _, out _, out _, out _, out _, out _, out _,
+                out _, out _, out _, out _, out _, out _, out _));
 
-            Assert.Equal(cmd.ExpectedDataLength, reply.Length);
-            Assert.Equal("\u0001M80\u0002\u00FF\u00FF\u00FFWELL-NORTH-01", new string(reply.Take(21).Select(b => (char)b).ToArray()));
+            Assert.True(zigBee.IsZigBeeInUse());
+            Assert.Equal("41207", serial);
+            Assert.Equal("WELL-NORTH-01", location.Trim());
         }
     
         [Fact]
@@ -91,7 +91,8 @@ namespace DiverPocket.Tests
         {
             ProjectController pc = ProjectController.GetInstance();
             pc.CreateProject("radio" + Guid.NewGuid().ToString("N"));
-            pc.TempProject.ProjectFolder = Path.GetTempPath();
+            pc.TempProject.ProjectFolder = Path.Combine(Path.GetTempPath(), "radiotest" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pc.TempProject.ProjectFolder);
             Assert.True(pc.Save());
             UnpackedRadioDiverPair[] list = Scan(KEY, 2);
             Assert.Equal(2, list.Length);
@@ -116,6 +117,7 @@ namespace DiverPocket.Tests
             string[] files = series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0])))).ToArray();
             Assert.Contains(files, f => f.StartsWith("WELL-NORTH-01_") && f.EndsWith("_41207.DAT"));
             Assert.Contains(files, f => f.StartsWith("PIEZO-SOUTH-7_") && f.EndsWith("_07310.DAT"));
+            Directory.Delete(pc.TempProject.ProjectFolder, true);
         }
     
         [Fact]

@@ -11,13 +11,10 @@ namespace DiverPocket.Tests
     /// <summary>
     /// A device on a pseudo-terminal made by socat, at the port file the serial-port replacement
     /// opens for the COM port the handheld's registry names: the Diver stand-in on a data file, the
-    /// dongle stand-in with Divers behind it, or a shell command. Tests that use one share the
-    /// "Device stand-in" collection, so they do not run at the same time (the ports folder, the
-    /// registry keys, LoggerController and ZigBeeController are shared).
+    /// dongle stand-in with Divers behind it, or a shell command.
     /// </summary>
     internal sealed class StandInDevice : IDisposable
     {
-        public const string Collection = "Device stand-in";
         /// <summary>The port the registry names as the radio dongle card.</summary>
         public const string RadioPort = "COM16";
         // Per test process, so test runs side by side do not share ports or registry entries.

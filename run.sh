@@ -9,7 +9,7 @@
 # COM6 as the radio dongle card (WirelessPort.GetPortNumber), starts socat + the device stand-in
 # on DIVERPOCKET_PORTS/COM5 and the dongle stand-in on COM6 (radio password empty, two Divers
 # behind it: RADIO_DIVERS, default stubs/Device/examples/mini-diver.txt and td-diver.txt), runs
-# the program under xvfb-run (with the window-manager stand-in) unless DISPLAY is set, and stops
+# the program under xvfb-run (with the openbox window manager) unless DISPLAY is set, and stops
 # the stand-ins when the program exits.
 #
 # Environment: DIVERPOCKET_PORTS (default /tmp/diverpocket-ports) is the folder of the port links
@@ -22,6 +22,7 @@ STANDIN="$ROOT/stubs/Device/bin/Debug/net48/DeviceStandIn.exe"
 export DIVERPOCKET_PORTS="${DIVERPOCKET_PORTS:-/tmp/diverpocket-ports}"
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-/tmp/diverpocket-registry}"
 
+[ -n "$DISPLAY" ] || command -v openbox >/dev/null || { echo "run.sh: openbox is missing: apt-get install -y openbox" >&2; exit 1; }
 for f in "$APPDIR/DiverPocket.exe" "$STANDIN"; do
     [ -f "$f" ] || { echo "run.sh: $f is missing; build first: dotnet build DiverPocket.slnx" >&2; exit 1; }
 done
@@ -83,18 +84,11 @@ start_device COM5 diver "${FILES[0]}"
 RADIO_DIVERS="${RADIO_DIVERS:-$ROOT/stubs/Device/examples/mini-diver.txt $ROOT/stubs/Device/examples/td-diver.txt}"
 start_device COM6 dongle $RADIO_DIVERS
 
-# Xvfb has no window manager, and without one Mono never raises a form's Activated, which the
-# radio forms wait for: the window-manager stand-in (stubs/WindowManager) grants the activations.
-WM_SOURCE="$ROOT/stubs/WindowManager/WindowManager.cs"
-WM="$ROOT/stubs/WindowManager/bin/WindowManager.exe"
-if [ ! "$WM" -nt "$WM_SOURCE" ]; then
-    mkdir -p "$(dirname "$WM")"
-    mcs -nologo -out:"$WM" "$WM_SOURCE"
-fi
-
 cd "$APPDIR"
 if [ -n "$DISPLAY" ]; then
     MONO_IOMAP=all mono DiverPocket.exe
 else
-    MONO_IOMAP=all xvfb-run -a -s "-screen 0 800x600x24" bash -c 'mono "$0" 2>/dev/null & exec mono DiverPocket.exe' "$WM"
+    # Xvfb has no window manager: openbox gives the forms their title bars and stops with the
+    # program.
+    MONO_IOMAP=all xvfb-run -a -s "-screen 0 800x600x24" bash -c 'openbox >/dev/null 2>&1 & WM=$!; mono DiverPocket.exe; RC=$?; kill $WM; exit $RC'
 fi

@@ -5,6 +5,7 @@
  */
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 #include <sys/statvfs.h>
@@ -38,10 +39,11 @@ int GetDiskFreeSpaceEx(const char *dir, int64_t *freeAvailable, int64_t *total, 
 /* The desktop has no idle timer that would switch it off. */
 void SystemIdleTimerReset(void) { }
 
-/* Only the OEM information is asked for; it is written as UTF-16 into the caller's buffer. */
+/* Only the OEM information is asked for; it is written as UTF-16 into the caller's buffer. The
+ * handheld it names is set with DIVERPOCKET_OEM_INFO (ARCHER: an Archer handheld). */
 int SystemParametersInfoW(uint32_t action, uint32_t size, uint16_t *buffer, uint32_t winIni)
 {
-    const char *oem = "Linux desktop stand-in";
+    const char *oem = getenv("DIVERPOCKET_OEM_INFO") ? getenv("DIVERPOCKET_OEM_INFO") : "Linux desktop stand-in";
     uint32_t i;
     if (action != SPI_GETOEMINFO || size == 0) return 0;
     for (i = 0; oem[i] && i < size - 1; i++) buffer[i] = (uint16_t)oem[i];

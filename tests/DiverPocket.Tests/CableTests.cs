@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using DiverPocket.BL;
+using DiverPocket.Gui;
 using Microsoft.Win32;
 using Telnetia.Exceptions.BL;
 using Xunit;
@@ -85,6 +87,30 @@ namespace DiverPocket.Tests
             Assert.Equal((int)Math.Round(altitude.Value), td.Altitude);
             Assert.Equal(altitude.GuiUnit, td.AltitudeUnit);
             Assert.Equal(range.Value, td.Range, 6);
+        }
+
+        /// <summary>Picks a port on the communication-port form and presses OK.</summary>
+        private static void ChoosePort(string port)
+        {
+            using (FormCommunication form = new FormCommunication())
+            {
+                form.Show();
+                ((ComboBox)form.Controls["comboBoxPort"]).SelectedItem = port;
+                ((Button)form.Controls["buttonOk"]).PerformClick();
+            }
+        }
+
+        [Fact]
+        public void TheCableOpensThePortChosenOnTheCommunicationForm()
+        {
+            using (StandInDevice.Diver(Path.Combine("examples", "mini-diver.txt")))
+            {
+                // Nothing answers on the radio port: the cable opened it, not the Diver's adapter.
+                ChoosePort(StandInDevice.RadioPort);
+                Assert.True(Assert.Throws<CommunicationException>(() => ReadSettings()).InvalidPort);
+                ChoosePort(AppStrings.appCommunicationUSB);
+                Assert.Equal("41207", ReadSettings().SerialNo);
+            }
         }
 
         [Fact]

@@ -76,6 +76,7 @@ namespace DiverPocket.Gui
             frmMethodSteps methodSteps = new frmMethodSteps(currentLanguage);
             // Blocks until the steps form closes. This form stays open afterwards.
             methodSteps.ShowDialog();
+            methodSteps.Dispose();
         }
 
         /// <summary>

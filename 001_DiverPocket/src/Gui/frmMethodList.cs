@@ -77,6 +77,7 @@ namespace DiverPocket.Gui
 				// Show the sampling method form.
 				frmMethodInfo tempMethod = new frmMethodInfo(this.currentLanguage);
 				tempMethod.ShowDialog();
+				tempMethod.Dispose();
 			}
 			else
 			{
@@ -113,6 +114,7 @@ namespace DiverPocket.Gui
 				// Show the sampling method form.
 				frmMethodInfo tempMethod = new frmMethodInfo(this.currentLanguage);
 				tempMethod.ShowDialog();
+				tempMethod.Dispose();
 			}
 		}
 

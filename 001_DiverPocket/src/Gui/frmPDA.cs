@@ -405,6 +405,7 @@ namespace DiverPocket.Gui
             {
                 frmLicense licenseForm = new frmLicense();
                 DialogResult result = licenseForm.ShowDialog();
+                licenseForm.Dispose();
                 // Any result other than Yes (a valid key) closes the application.
                 if (result != DialogResult.Yes)
                 {
@@ -743,6 +744,7 @@ namespace DiverPocket.Gui
                                 Cursor.Current = Cursors.WaitCursor;
                                 FieldWorkPlanController.Instance().AddStartStopNote(AppStrings.appLblLoggerStatusStarted.ToLower(), this.tbLoggerLocation.Text.Trim(), loggerController.GetSerialNumber());
 							}
+							frmStart.Dispose();
 						}
 				    }
 				    else
@@ -881,6 +883,7 @@ namespace DiverPocket.Gui
                 frmNewProjectName newProject = new frmNewProjectName(lan.Extension);
 				newProject.Creating += new NewProjectNameEventHandler(frmNewProject_eventProjectName);
 				newProject.ShowDialog();
+				newProject.Dispose();
 			}
 			catch (Telnetia.Exceptions.BL.CommunicationException cex)
 			{
@@ -1359,6 +1362,7 @@ namespace DiverPocket.Gui
 				Language lan =LanguageController.GetInstance().GetCurrentLanguage();
 				this.theFormPlot = new frmPlot(lan.Extension);
 				this.theFormPlot.ShowIt(intDataSeriesID);					
+				this.theFormPlot.Dispose();
 			}
 			catch (Telnetia.Exceptions.BL.CustomBLExpcetion cex)
 			{
@@ -1527,6 +1531,7 @@ namespace DiverPocket.Gui
 				Language lan =LanguageController.GetInstance().GetCurrentLanguage();
 				this.theFormPlot = new frmPlot(lan.Extension);
 				this.theFormPlot.ShowIt(loggerController.DataSeriesID);					
+				this.theFormPlot.Dispose();
 			}
 			catch (Telnetia.Exceptions.BL.CustomBLExpcetion cex)
 			{
@@ -2057,6 +2062,7 @@ namespace DiverPocket.Gui
 
 			frmAbout frmAbout = new frmAbout(lan.Extension);
 			frmAbout.ShowDialog();			
+			frmAbout.Dispose();
 		}
 
 		private void btnLoggerMethod_Click(object sender, System.EventArgs e)
@@ -2068,6 +2074,7 @@ namespace DiverPocket.Gui
 
 				frmMethodList frmMethodList = new frmMethodList(lan.Extension);
 				frmMethodList.ShowDialog();
+				frmMethodList.Dispose();
 				ReadLoggerSettings();
 			}
 			catch (Exception ex)
@@ -2182,6 +2189,7 @@ namespace DiverPocket.Gui
 
 				frmCalibration frmCali = new frmCalibration(bLoggerStopped, lan.Extension);
 				frmCali.ShowDialog();
+				frmCali.Dispose();
 			}
 			catch (Exception ex)
 			{
@@ -2269,6 +2277,7 @@ namespace DiverPocket.Gui
 
 				frmUnits frmUnits = new frmUnits(lan.Extension);
 				frmUnits.ShowDialog();
+				frmUnits.Dispose();
 			}
 			catch (Exception ex)
 			{
@@ -2309,6 +2318,7 @@ namespace DiverPocket.Gui
             Language lan = LanguageController.GetInstance().GetCurrentLanguage();
             frmZigBee frmZigBee = new frmZigBee(lan.Extension);
             frmZigBee.ShowDialog();
+            frmZigBee.Dispose();
             
             if (this.zigBeeController.IsZigBeeInUse())
             {
@@ -2395,6 +2405,7 @@ namespace DiverPocket.Gui
 
 			frmUnits frmUnits = new frmUnits(lan.Extension);
 			frmUnits.ShowDialog();		
+			frmUnits.Dispose();
 		}
 
 		private static void LoadLanguageList()
@@ -2573,6 +2584,7 @@ namespace DiverPocket.Gui
 		{
 			FormCommunication formCommunication = new FormCommunication();
 			formCommunication.ShowDialog();
+			formCommunication.Dispose();
 		}
 
 		private void buttonShowDiverList_Click(object sender, EventArgs e)
@@ -2581,6 +2593,7 @@ namespace DiverPocket.Gui
 			Language lan = LanguageController.GetInstance().GetCurrentLanguage();
 			frmZigBee frmZigBee = new frmZigBee(lan.Extension, true);
 			frmZigBee.ShowDialog();
+			frmZigBee.Dispose();
 			if (zigBeeController.IsZigBeeInUse())
 			{
 				this.zigBeeController.DiverListComing += new UnpackedDiverListeEventHandler(this.zigBeeController_DiverListComing);

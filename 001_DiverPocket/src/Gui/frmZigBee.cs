@@ -633,6 +633,7 @@ namespace DiverPocket.Gui
 			{
 				frmChangeRadioPassword change = new frmChangeRadioPassword(this.currentLanguage);
 				change.ShowDialog();
+				change.Dispose();
 			}
 		}
 

@@ -43,8 +43,9 @@ void SystemIdleTimerReset(void) { }
  * handheld it names is set with DIVERPOCKET_OEM_INFO (ARCHER: an Archer handheld). */
 int SystemParametersInfoW(uint32_t action, uint32_t size, uint16_t *buffer, uint32_t winIni)
 {
-    const char *oem = getenv("DIVERPOCKET_OEM_INFO") ? getenv("DIVERPOCKET_OEM_INFO") : "Linux desktop stand-in";
+    const char *oem = getenv("DIVERPOCKET_OEM_INFO");
     uint32_t i;
+    if (oem == NULL) oem = "Linux desktop stand-in";
     if (action != SPI_GETOEMINFO || size == 0) return 0;
     for (i = 0; oem[i] && i < size - 1; i++) buffer[i] = (uint16_t)oem[i];
     buffer[i] = 0;

@@ -13,7 +13,7 @@ namespace DiverPocket.BL
                     // The digit before "+T" in each string equals the value GetColumnID returns
                     // for the same solution (2 to 5). Keep the two switches in step. The spacing
                     // is part of the string and is kept as written.
-                    sCal = "1.423     2+T   ";
+                    sCal = "1.413     2+T   ";
                     break;
                 case CalibrationSolution.Solution5Point000:
                     sCal = "5.000     3+T   ";

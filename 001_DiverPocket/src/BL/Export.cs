@@ -267,10 +267,16 @@ namespace DiverPocket.BL
                     i = 0;
                     while (i < dataSeriesSettings.NumberOfLoggerParameters)
                     {
-                        // Each parameter value takes two bytes. The buffer is only refilled after
-                        // both bytes are read, so a value split across two reads would use a byte
-                        // past the end of the chunk.
-                        value = LoggerDataFile.CalculateRecordValues((byte)datBuffer[nDataOffset],(byte)datBuffer[nDataOffset+1], loggerParameters[i]);
+                        // Each parameter value takes two bytes. When the second byte lies past the
+                        // end of the chunk, the next chunk is read before that byte is used.
+                        byte firstByte = (byte)datBuffer[nDataOffset];
+                        if (nTotalFileByteSize <= nDataOffset + 1)
+                        {
+                            nTotalFileByteSize = fs.Read(datBuffer,0,BUFFERSIZE);
+                            nBytesInBuffer += nTotalFileByteSize;
+                            nDataOffset = -1;
+                        }
+                        value = LoggerDataFile.CalculateRecordValues(firstByte,(byte)datBuffer[nDataOffset+1], loggerParameters[i]);
                     
                         // Only parameter 0 is converted from relative to absolute pressure, and
                         // only when the logger type calls for it.
@@ -541,10 +547,16 @@ namespace DiverPocket.BL
 					i = 0;
 					while (i < dataSeriesSettings.NumberOfLoggerParameters)
 					{
-						// Each parameter value takes two bytes. The buffer is only refilled after
-						// both bytes are read, so a value split across two reads would use a byte
-						// past the end of the chunk.
-						value = LoggerDataFile.CalculateRecordValues((byte)datBuffer[nDataOffset],(byte)datBuffer[nDataOffset+1], loggerParameters[i]);
+						// Each parameter value takes two bytes. When the second byte lies past the
+						// end of the chunk, the next chunk is read before that byte is used.
+						byte firstByte = (byte)datBuffer[nDataOffset];
+						if (nTotalFileByteSize <= nDataOffset + 1)
+						{
+							nTotalFileByteSize = fs.Read(datBuffer,0,BUFFERSIZE);
+							nBytesInBuffer += nTotalFileByteSize;
+							nDataOffset = -1;
+						}
+						value = LoggerDataFile.CalculateRecordValues(firstByte,(byte)datBuffer[nDataOffset+1], loggerParameters[i]);
                     
 						// Only parameter 0 is converted from relative to absolute pressure, and
 						// only when the logger type calls for it.

@@ -17,13 +17,17 @@ namespace DiverPocket.Tests
     {
         private const string When = "2024-03-05T14:07:09";
 
+        private static readonly string ManualAction = PlanAction(FieldWorkPlanAction.ManualMeasurement, Parameter("manualmeasurement", "m") + Parameter("barometer", "cmH2O"));
+        private static readonly string DiverAction = PlanAction(FieldWorkPlanAction.DiverData, Parameter("datafile", "") + Parameter("pressure", "cmH2O"));
+
         private static string Point(string name)
         {
-            return "<MonitoringPoint><MonitoringPoint>" + name + "</MonitoringPoint><ActionsList>"
-                + PlanAction(FieldWorkPlanAction.ManualMeasurement, Parameter("manualmeasurement", "m") + Parameter("barometer", "cmH2O"))
-                + PlanAction(FieldWorkPlanAction.DiverData, Parameter("datafile", "") + Parameter("pressure", "cmH2O"))
-                + PlanAction(FieldWorkPlanAction.FieldNotes, Parameter("note", ""))
-                + "</ActionsList></MonitoringPoint>";
+            return Point(name, ManualAction + DiverAction + PlanAction(FieldWorkPlanAction.FieldNotes, Parameter("note", "")));
+        }
+
+        private static string Point(string name, string actions)
+        {
+            return "<MonitoringPoint><MonitoringPoint>" + name + "</MonitoringPoint><ActionsList>" + actions + "</ActionsList></MonitoringPoint>";
         }
 
         private static string PlanAction(string name, string parameters)
@@ -44,14 +48,19 @@ namespace DiverPocket.Tests
         /// </summary>
         private static string LoadPlan()
         {
+            return LoadPlan(Point("MP1"), Point("MP2"));
+        }
+
+        private static string LoadPlan(string pointOfL1, string pointOfL2)
+        {
             string root = Path.Combine(Path.GetTempPath(), "fwp" + Guid.NewGuid().ToString("N"));
             string folder = Path.Combine(root, "proj");
             Directory.CreateDirectory(folder);
             ProjectController.GetInstance().TempProject.ProjectFolder = folder;
             ProjectController.GetInstance().TempProject.ProjectName = "P";
             File.WriteAllText(folder + "\\FieldWorkPlan.xml", "<FieldWorkPlan><LocationsList>"
-                + "<Location><LocationName>L2</LocationName><Sequence>2</Sequence><MonitoringPointList>" + Point("MP2") + "</MonitoringPointList></Location>"
-                + "<Location><LocationName>L1</LocationName><Sequence>1</Sequence><MonitoringPointList>" + Point("MP1") + "</MonitoringPointList></Location>"
+                + "<Location><LocationName>L2</LocationName><Sequence>2</Sequence><MonitoringPointList>" + pointOfL2 + "</MonitoringPointList></Location>"
+                + "<Location><LocationName>L1</LocationName><Sequence>1</Sequence><MonitoringPointList>" + pointOfL1 + "</MonitoringPointList></Location>"
                 + "</LocationsList></FieldWorkPlan>");
             FieldWorkPlanController.Instance().ReadFieldWorkPlan();
             return root;
@@ -152,6 +161,16 @@ namespace DiverPocket.Tests
                 + "Time of Diver-measurement,Diver pressure measurement,Unit of Diver pressure,Baro pressure measurement,Unit of Baro pressure measurement,", lines[0]);
             Assert.Equal("L2,MP2,,,m,,,cmH2O,,cmH2O", lines[1]);
             Assert.Equal("L1,MP1,05/Mar/2024 14:07:09,1.5,m,05/Mar/2024 14:07:09,1013.2,cmH2O,1010.1,cmH2O", lines[2]);
+        }
+
+        [Fact]
+        public void CsvExportKeepsEachValueUnderItsHeaderWhenAPointLacksAnAction()
+        {
+            string root = LoadPlan(Point("MP1", DiverAction), Point("MP2", ManualAction));
+            string[] lines = Export(root, FieldWorkPlanController.Instance().ExportCSVReport, "FieldWorkPlan");
+
+            Assert.Equal("L2,MP2,,,m,,,,,cmH2O", lines[1]);
+            Assert.Equal("L1,MP1,,,,,,cmH2O,", lines[2]);
         }
 
         [Fact]

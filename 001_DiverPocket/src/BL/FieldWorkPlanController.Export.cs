@@ -62,11 +62,11 @@ namespace DiverPocket.BL
                         foreach (FieldWorkPlanMonitoringPoint monitoringPoint in fieldWorkPlanLocation.MonitoringPointList)
                         {
                             string MonitoringPointName = monitoringPoint.MonitoringPoint;
-                            // These three fragments start empty, so a point without a manual or
-                            // diver action still gets its location and point columns, with nothing
-                            // for the missing measurements.
-                            string manulMeasurementValue = string.Empty;
-                            string diverDataPressureValue = string.Empty;
+                            // The manual and diver fragments start as three empty cells each, so a
+                            // point without a manual or diver action keeps the later fields under
+                            // their headers.
+                            string manulMeasurementValue = fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator;
+                            string diverDataPressureValue = fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator;
                             string baroMeasurementValue = string.Empty;
                             // If a point holds more than one action of the same kind, the last one
                             // wins because each match overwrites the fragment.
@@ -130,9 +130,7 @@ namespace DiverPocket.BL
                                         + actionParameterActualPressure.ParamterUnit + fieldWorkPlanCSVReport.DataSeparator;
                                 }
                             }
-                            // Column order is fixed as manual, diver, baro, matching the header; a
-                            // missing manual or diver action shifts the later fields left, because
-                            // its empty fragment adds no separators.
+                            // Column order is fixed as manual, diver, baro, matching the header.
                             sb.Append(locationName + fieldWorkPlanCSVReport.DataSeparator + MonitoringPointName + fieldWorkPlanCSVReport.DataSeparator + manulMeasurementValue + diverDataPressureValue + baroMeasurementValue + "\r\n");
                         }
 
@@ -190,8 +188,8 @@ namespace DiverPocket.BL
                         foreach (FieldWorkPlanMonitoringPoint monitoringPoint in fieldWorkPlanLocation.MonitoringPointList)
                         {
                             string MonitoringPointName = monitoringPoint.MonitoringPoint;
-                            string manulMeasurementValue = string.Empty;
-                            string diverDataPressureValue = string.Empty;
+                            string manulMeasurementValue = fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator;
+                            string diverDataPressureValue = fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator + fieldWorkPlanCSVReport.DataSeparator;
                             string baroMeasurementValue = string.Empty;
                             foreach (Action action in monitoringPoint.Actions)
                             {

@@ -165,8 +165,7 @@ namespace DiverPocket.BL
             }
         }
         /// <summary>
-        /// When no file exists m_fieldWorkPlan keeps its previous value, which may be null or a
-        /// plan from another project.
+        /// When no file exists m_fieldWorkPlan is set to null.
         /// </summary>
         public void ReadFieldWorkPlan()
         {
@@ -176,6 +175,10 @@ namespace DiverPocket.BL
                 object fileWorkPlanObject;
                 UtilXmlPersist.RestoreDataFromString(out fileWorkPlanObject, typeof(FieldWorkPlan), fieldWorkPlanString);
                 m_fieldWorkPlan = fileWorkPlanObject as FieldWorkPlan;
+            }
+            else
+            {
+                m_fieldWorkPlan = null;
             }
         }
         public void PopulateLocationOfFieldWorkPlan(ListView listView, ImageList imageList)

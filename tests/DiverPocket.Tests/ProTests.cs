@@ -205,6 +205,19 @@ namespace DiverPocket.Tests
         }
 
         [Fact]
+        public void MethodDisplayNameWrittenToA17CtdIsReadBackAsWritten()
+        {
+            using (Diver(CtdDiver.Replace("type = 12", "type = 17")))
+            {
+                // As frmPDA.ProgramDiver writes it and ReadSettings reads it for an unknown method.
+                LoggerController.GetInstance().WriteNewSamplingMethodDisplayName("Weekly round");
+                string name;
+                Assert.True(LoggerController.GetInstance().ReadNewSamplingMethodDisplayName(out name));
+                Assert.Equal("Weekly round", name);
+            }
+        }
+
+        [Fact]
         public void LicenceWithAWrongKeyIsRefused()
         {
             // Name, major version, minor version and edition are right; the key (last five) holds

@@ -235,9 +235,7 @@ namespace DiverPocket.BL
         }
 
         /// <summary>
-        /// Bytes are widened to chars one at a time instead of being decoded as UTF-8, so
-        /// multi-byte characters written above come back as separate chars, and the zero padding
-        /// stays in the string.
+        /// Bytes are decoded as UTF-8, matching the write above, and the zero padding is removed.
         /// </summary>
         public override bool ReadNewSamplingMethodDisplayName(out string strDisplayName)
         {
@@ -250,10 +248,7 @@ namespace DiverPocket.BL
 
             strDisplayName = "";
 
-            for (int nIndex = 0; nIndex < cmd.PureDataLength; nIndex++)
-            {
-                strDisplayName += Convert.ToChar(logeData[cmd.PureDataOffset + nIndex]);
-            }
+            strDisplayName = UnicodeEncoding.UTF8.GetString(logeData, cmd.PureDataOffset, cmd.PureDataLength).TrimEnd('\0');
             return true;
         }
 

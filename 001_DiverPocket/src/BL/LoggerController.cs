@@ -654,10 +654,9 @@ namespace DiverPocket.BL
                 Array.Copy(bytesLoggerDataM80BufferOuter, 0, bytesHeaderBuffer, nLogAddrOnBigEndianOuter, nBytes);
                 nLogAddrOnBigEndianOuter += nBytes;
 
-                // Reads the remaining header blocks until the rounded size is covered. Because
-                // this is a do-while, one more block is always requested after the first, even
-                // when the header fits in one block.
-                do
+                // Reads the remaining header blocks until the rounded size is covered. When the
+                // header fits in one block, no further block is requested.
+                while (nLogAddrOnBigEndianOuter < nBufferSizeForHeader)
                 {
                     m_logger.GetLoggerDataM80(out bytesLoggerDataM80BufferOuter, nLogAddrOnBigEndianOuter, out nRxLengthOuter, out bRespItAgainOuter);
                     // Copies only the bytes actually received, but the address still advances by a
@@ -665,7 +664,6 @@ namespace DiverPocket.BL
                     Array.Copy(bytesLoggerDataM80BufferOuter, 0, bytesHeaderBuffer, nLogAddrOnBigEndianOuter, nRxLengthOuter);
                     nLogAddrOnBigEndianOuter += nBytes;
                 }
-                while (nLogAddrOnBigEndianOuter < nBufferSizeForHeader);
             }
             finally
             {
@@ -1471,11 +1469,11 @@ namespace DiverPocket.BL
                 return false;
             }
             // Accepts one to five characters: a leading minus or digit, then digits only, so it
-            // fits Convert.ToInt32. A lone "-" passes this check.
+            // fits Convert.ToInt32. A lone "-" is rejected.
             if (strValue.Length <= 5 && strValue.Length >= 1)
             {
                 ////First char is "-" or number
-                if ((strValue.Substring(0, 1) != "-") && (!Char.IsNumber(strValue, 0)))
+                if (strValue == "-" || ((strValue.Substring(0, 1) != "-") && (!Char.IsNumber(strValue, 0))))
                 {
                     return false;
                 }

@@ -512,7 +512,7 @@ namespace DiverPocket.BL
             int nBufferSizeForHeader = LoggerDataFile.GetBufferSizeForDataHeader(buffer);
             // The file length is used rather than buffer.Length so the zero padding after the end
             // of the file is not read as zero readings.
-            Byte[] bufferForPureData = new Byte[length - nBufferSizeForHeader];
+            Byte[] bufferForPureData = new Byte[Math.Min(length, buffer.Length) - nBufferSizeForHeader];
             
             Array.Copy(buffer, nBufferSizeForHeader, bufferForPureData, 0, bufferForPureData.Length);
             var recordedValue = 0;
@@ -658,7 +658,8 @@ namespace DiverPocket.BL
 		{
 			Byte[] buffer = new Byte[BUFFERSIZE];
 			
-			FileStream fileStream = System.IO.File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
+			using (FileStream fileStream = System.IO.File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
 			// This is a single Read, so bytes past BUFFERSIZE are never examined.
 			fileStream.Read(buffer, 0, BUFFERSIZE);
 			bool blnselectedFileValidated = true;
@@ -688,6 +689,7 @@ namespace DiverPocket.BL
 				message = messagevalidate;
 			}
 			return blnselectedFileValidated;			
+			}
 		}
 
 		/// <summary>

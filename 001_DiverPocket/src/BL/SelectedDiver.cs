@@ -47,6 +47,7 @@ namespace DiverPocket.BL
         private int m_numberOfCommand;
 
         private bool m_manuallyStop;
+        private static readonly object s_finishCountLock = new object();
 
         public SelectedDiver()
         {
@@ -281,8 +282,11 @@ namespace DiverPocket.BL
                     m_autoReceivedMDataEvent.Reset();
                     m_isEnd = true;
                     // The controller's monitor counts this increment to know that every diver is
-                    // done. It is not synchronized across threads.
-                    m_zigBeeController.NumberOfFinishDownload++;
+                    // done. It is serialized across diver threads by a shared lock.
+                    lock (s_finishCountLock)
+                    {
+                        m_zigBeeController.NumberOfFinishDownload++;
+                    }
                 }
             }
             catch (ThreadAbortException e)

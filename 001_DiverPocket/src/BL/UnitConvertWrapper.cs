@@ -82,7 +82,7 @@ namespace DiverPocket.BL
 		{
 			ApplicationUnitController aucApplicationUnitControllerInstance = ApplicationUnitController.GetInstance();
 
-			double ret = 0.0;
+			double ret = nValueInApplicationUnit;
 			switch (ptParameterType)
 			{
 				case ParameterType.DiverPressure:

@@ -342,7 +342,10 @@ namespace DiverPocket.BL
         private void ProcessReturnMData()
         {
             if (m_manuallyStop)
+            {
+                m_multiDownloadEvent.Set();
                 return;
+            }
             bool isExit = true;
             // The count is taken once here, so the selected list must not change while the
             // download runs.

@@ -333,7 +333,7 @@ namespace  DiverPocket.Gui.Controls
                         cursorPos = this.tbNumeric.SelectionStart;
                         // Negating goes through double, so "-12.50" becomes "12.5". The caret
                         // moves one left, but never below zero.
-                        this.tbNumeric.Text = Convert.ToString(Convert.ToDouble(this.tbNumeric.Text) * -1);
+                        this.tbNumeric.Text = this.tbNumeric.Text.Trim() == "-" ? string.Empty : Convert.ToString(Convert.ToDouble(this.tbNumeric.Text) * -1);
 
                         if (cursorPos - 1 < 0)
                             this.tbNumeric.SelectionStart = 0;
@@ -375,8 +375,8 @@ namespace  DiverPocket.Gui.Controls
                     if (selectionLength == 0)
                     {
                         cursorPos = this.tbNumeric.SelectionStart;
-                        this.tbNumeric.Text = Convert.ToString(Convert.ToDouble(this.tbNumeric.Text) * -1);
-                        this.tbNumeric.SelectionStart = cursorPos - 1;
+                        this.tbNumeric.Text = this.tbNumeric.Text.Trim() == "-" ? string.Empty : Convert.ToString(Convert.ToDouble(this.tbNumeric.Text) * -1);
+                        this.tbNumeric.SelectionStart = Math.Max(0, cursorPos - 1);
                         e.Handled = true;
                     }
                     else if (this.tbNumeric.TextLength == this.tbNumeric.SelectionLength)
@@ -600,13 +600,14 @@ namespace  DiverPocket.Gui.Controls
                     }
                     else
                     {
+                        double selectedValue;
                         if (this.tbNumeric.SelectionLength == this.tbNumeric.Text.Length)
                         {
                             this.tbNumeric.Text = string.Empty;
                             this.tbNumeric.SelectionStart = 0;
                             e.Handled = true;
                         }
-                        else if (this.tbNumeric.SelectionLength > 0 && this.tbNumeric.SelectedText != "-" && Convert.ToDouble(this.tbNumeric.SelectedText) ==
+                        else if (this.tbNumeric.SelectionLength > 0 && this.tbNumeric.SelectedText != "-" && double.TryParse(this.tbNumeric.SelectedText, out selectedValue) && selectedValue ==
                                  Math.Abs(Convert.ToDouble(this.tbNumeric.Text)))
                         {
                             this.tbNumeric.Text = string.Empty;
@@ -855,7 +856,7 @@ namespace  DiverPocket.Gui.Controls
             }
             else
             {
-                this.tbNumeric.SelectionStart = TextBoxSelectionStartCopy;
+                this.tbNumeric.SelectionStart = Math.Max(0, TextBoxSelectionStartCopy);
             }
 
             this.m_isNoChangeEvent = false;

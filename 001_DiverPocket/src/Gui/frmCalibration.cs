@@ -200,6 +200,8 @@ namespace DiverPocket.Gui
             {
                 // don't let the PDA to turn off while calibrating
                 PDA.GetInstance().CouldRunKeepProgramAlive = false;
+                this.btnCalibrate.Enabled = false;
+                this.tabCalibration.Enabled = false;
 
                 // Checked before any logger traffic, so an empty selection never starts a
                 // calibration.
@@ -324,6 +326,8 @@ namespace DiverPocket.Gui
                 // Runs on every exit path, including the early returns and exceptions, so the bar
                 // is hidden and the standby setting that was turned off above is always put back.
                 this.pbarCalibrating.Visible = false;
+                this.tabCalibration.Enabled = true;
+                this.btnCalibrate.Enabled = true;
                 // allow the PDA to turn off
                 PDA.GetInstance().CouldRunKeepProgramAlive = true;
             }
@@ -360,6 +364,11 @@ namespace DiverPocket.Gui
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (this.calibrationController != null))
+            {
+                this.calibrationController.Calibrating -= new CalibrationEventHandler(calibrationController_Calibrating);
+                this.calibrationController.Processing -= new CalibrationProcessEventHandler(calibrationController_Processing);
+            }
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();

@@ -196,9 +196,9 @@ namespace DiverPocket.Gui
 				this.AddColumnHeadersToDictionary();
 				this.AddTabsToDictionary();
 				AddLanguageMenus(lan);
-				AppStrings.Culture = new CultureInfo(lan.Extension);
                 if (lan != null)
                 {
+                    AppStrings.Culture = new CultureInfo(lan.Extension);
                     updateLanguage(lan.Extension);
                 }
 
@@ -1084,6 +1084,10 @@ namespace DiverPocket.Gui
                     out isLowBattery,
                     out intFastRateUnit,
                     out strFastRateValue);
+                if (!bSuccessful)
+                {
+                    return false;
+                }
                 
 
                 if (isLowBattery)

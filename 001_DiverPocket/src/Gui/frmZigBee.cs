@@ -405,6 +405,7 @@ namespace DiverPocket.Gui
 		{
 			this.m_refreshWirelessMark.Enabled = false;
 			this.m_refreshWirelessMark.Tick -= new System.EventHandler(this.m_refreshWirelessMark_Tick);
+			if (this.m_timeoutScan != null) { this.m_timeoutScan.Dispose(); }
 			if (this.m_refreshDiverList != null)
 			{
 				this.m_refreshDiverList.Enabled = false;
@@ -799,11 +800,10 @@ namespace DiverPocket.Gui
 					if (listViewDivers.Items[i].Checked)
 					{
 						SelectedDiver selDiver = new SelectedDiver();
-						// Row i of dataSourceOfDiverList is taken as the logger of list item i.
-						// This holds because UpdateDiverListDownload1 builds the list view from
-						// that table in the same order.
-						selDiver.IEEEAddr = dataSourceOfDiverList.Rows[i]["ieee_address"].ToString();
-						selDiver.LocationCode = dataSourceOfDiverList.Rows[i]["location"].ToString();
+						// The logger is read from list item i itself: IEEE address (3) and
+						// location (1).
+						selDiver.IEEEAddr = listViewDivers.Items[i].SubItems[3].Text.Trim();
+						selDiver.LocationCode = listViewDivers.Items[i].SubItems[1].Text.Trim();
 						selectDivers.Add(selDiver);
 
 						this.listViewDivers.Items[i].Checked = false;
@@ -962,7 +962,8 @@ namespace DiverPocket.Gui
 			}
 			catch (Exception)
 			{
-				this.zigBeeController_MultiDownloadFinish();
+				this.tbPassword.Invoke(new DownloadFromMultiDiversDelegate(this.zigBeeController_MultiDownloadFinish));
+				this.zigBeeController_MultiDownloadButtonControl(1);
 				MessageBox.Show(AppStrings.appErrorMultiDownload);
 			}
 		}

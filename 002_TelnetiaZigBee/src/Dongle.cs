@@ -855,10 +855,10 @@ namespace Telnetia.ZigBee
 			{
 
 				this.nmsduHandle++;
-			}
 
-			//Welchen MsduHandle kann man verwenden?
-			bytecmd[0] = this.nmsduHandle = (byte)(this.nmsduHandle + 1);
+				//Welchen MsduHandle kann man verwenden?
+				bytecmd[0] = this.nmsduHandle = (byte)(this.nmsduHandle + 1);
+			}
 			bytecmd[1] = nTXOptions;
 
 			Diver dDiver = m_Divers.GetDiver(aIEEEAddress);
@@ -869,9 +869,9 @@ namespace Telnetia.ZigBee
 				{
 					// A handle that already exists keeps its old logger mapping, for example after
 					// wrap-around.
-					if (!mSerialConn.MsduDictionay.ContainsKey(nmsduHandle))
+					if (!mSerialConn.MsduDictionay.ContainsKey(bytecmd[0]))
 					{
-						mSerialConn.MsduDictionay.Add(nmsduHandle, dDiver.sIEEEAddress);
+						mSerialConn.MsduDictionay.Add(bytecmd[0], dDiver.sIEEEAddress);
 					}
 				}
 			}
@@ -1145,7 +1145,7 @@ namespace Telnetia.ZigBee
 					{						
 						// A logger without a location code gets the location command instead of a
 						// ping, but only when a command string has been set.
-						if ( (! mDivers[i].HasLocationCode) && (! mSerialConn.IsSendAndReceive) && (! sLocationCommand.Equals(string.Empty)))
+						if ( (! mDivers[i].HasLocationCode) && (! mSerialConn.IsSendAndReceive) && (sLocationCommand != null) && (! sLocationCommand.Equals(string.Empty)))
 						{
 							aLocationCode = GetLocationCode(mDivers[i].IEEEAddress, aLocationCommand);
                             if (aLocationCode != null)

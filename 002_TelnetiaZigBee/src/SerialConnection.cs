@@ -282,6 +282,7 @@ namespace Telnetia.ZigBee
                 // the port that is already open.
                 if (this.bconnected == false)
                 {
+                    StopWorkerThreads();
                     InitializePortSettings();
                     this.m_Dongle.m_Divers.ClearAll();
                     timeoutSendAndReceive = new Timer(new TimerCallback(TimeoutTookplace), null, System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
@@ -526,8 +527,12 @@ namespace Telnetia.ZigBee
                         // than joined. Port_Write swallows ThreadAbortException.
                         if (this.m_useSelectedPortNumber)
                             ThreadOfSendCmd.Abort();
-                        else
+                        else if (Thread.CurrentThread != ThreadOfSendCmd)
                             ThreadOfSendCmd.Join();
+                    }
+                    else
+                    {
+                        StopWorkerThreads();
                     }
                     this.bconnected = false;
                 }
@@ -554,6 +559,17 @@ namespace Telnetia.ZigBee
                     port = null;
                 }
             }
+        }
+
+        private void StopWorkerThreads()
+        {
+            abortThreadAfterExitNetwork = true;
+            this.portReadEvent.Set();
+            this.autoEventThreadSendCmd.Set();
+            if (ThreadOfAssembleData != null && Thread.CurrentThread != ThreadOfAssembleData)
+                ThreadOfAssembleData.Join();
+            if (ThreadOfSendCmd != null && Thread.CurrentThread != ThreadOfSendCmd)
+                ThreadOfSendCmd.Join();
         }
 
         private void ThrowException()
@@ -716,6 +732,11 @@ namespace Telnetia.ZigBee
                     {
                         ThrowException();
                     }
+
+                    if (bisReTery)
+                    {
+                        ThrowException();
+                    }
                 }
             }
             catch(ZigBeeDownloadException ex)
@@ -790,7 +811,8 @@ namespace Telnetia.ZigBee
             {
                 errorMessage += "port_OnRead()" + "\n" + ex.Message;
                 CommunicationException cex = new CommunicationException(errorMessage, (Exception)ex);
-                throw cex;
+                if (this.mZigBee != null)
+                    this.mZigBee.IFireExceptionEvent(cex);
             }
 
         }
@@ -851,6 +873,11 @@ namespace Telnetia.ZigBee
                     }
 
                     //From head to tail in msgBuffer array
+                    while (nHead != nTail && msgBuffer[nHead] != HEADOFMESSAGE)
+                    {
+                        msgBuffer[nHead] = 0;
+                        nHead = (nHead + 1) % MSGBUFFERSIZE;
+                    }
                     if (msgBuffer[nHead] == HEADOFMESSAGE)
                     {
                         //to find if there is more than one command in msgBuffer
@@ -936,7 +963,8 @@ namespace Telnetia.ZigBee
             this.bPortStatus = false;
             CommunicationException cex = new CommunicationException(errorMessage);
             cex.Timeout = true;
-            throw cex;
+            if (this.mZigBee != null)
+                this.mZigBee.IFireExceptionEvent(cex);
         }
 
         // find a proper port

@@ -18,7 +18,7 @@ namespace Telnetia.ZigBee
 			{
 				System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
 				byte[] byteArray = new byte[]{(byte)asciiCode};
-				string strCharacter = asciiEncoding.GetString(byteArray,0,byteArray.Length);
+				string strCharacter = ((char)byteArray[0]).ToString();
 				return strCharacter;
 			}
 			else

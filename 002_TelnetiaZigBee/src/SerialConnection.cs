@@ -544,7 +544,7 @@ namespace Telnetia.ZigBee
                 catch (Exception ex)
                 {
                     errorMessage += "Disconnect()" + "\n" + ex.Message;
-                    CommunicationException cex = new CommunicationException(errorMessage, (Exception)ex);
+                    CommunicationException cex = new CommunicationException(errorMessage, ex);
                     throw cex;
                 }
             }
@@ -781,7 +781,7 @@ namespace Telnetia.ZigBee
         {
             this.bconnected = false;
 
-            CommunicationException cex = new CommunicationException(errorMessage, (Exception)exIO);
+            CommunicationException cex = new CommunicationException(errorMessage, exIO);
             cex.LostConnection = true;
             throw cex;
         }
@@ -810,7 +810,7 @@ namespace Telnetia.ZigBee
             catch (Exception ex)
             {
                 errorMessage += "port_OnRead()" + "\n" + ex.Message;
-                CommunicationException cex = new CommunicationException(errorMessage, (Exception)ex);
+                CommunicationException cex = new CommunicationException(errorMessage, ex);
                 if (this.mZigBee != null)
                     this.mZigBee.IFireExceptionEvent(cex);
             }
@@ -1026,7 +1026,7 @@ namespace Telnetia.ZigBee
                     port.Dispose();
                     port = null;
                 }
-                CommunicationException cex = new CommunicationException(errorMessage, (Exception)ex);
+                CommunicationException cex = new CommunicationException(errorMessage, ex);
                 cex.InvalidPort = true;
                 throw cex;
             }

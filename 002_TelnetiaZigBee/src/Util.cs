@@ -16,10 +16,7 @@ namespace Telnetia.ZigBee
 		{
 			if(asciiCode>=0 && asciiCode<=255)
 			{
-				System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
-				byte[] byteArray = new byte[]{(byte)asciiCode};
-				string strCharacter = ((char)byteArray[0]).ToString();
-				return strCharacter;
+				return ((char)asciiCode).ToString();
 			}
 			else
 			{

@@ -269,14 +269,14 @@ namespace DiverPocket.BL
                     {
                         // Each parameter value takes two bytes. When the second byte lies past the
                         // end of the chunk, the next chunk is read before that byte is used.
-                        byte firstByte = (byte)datBuffer[nDataOffset];
+                        byte firstByte = datBuffer[nDataOffset];
                         if (nTotalFileByteSize <= nDataOffset + 1)
                         {
                             nTotalFileByteSize = fs.Read(datBuffer,0,BUFFERSIZE);
                             nBytesInBuffer += nTotalFileByteSize;
                             nDataOffset = -1;
                         }
-                        value = LoggerDataFile.CalculateRecordValues(firstByte,(byte)datBuffer[nDataOffset+1], loggerParameters[i]);
+                        value = LoggerDataFile.CalculateRecordValues(firstByte,datBuffer[nDataOffset+1], loggerParameters[i]);
                     
                         // Only parameter 0 is converted from relative to absolute pressure, and
                         // only when the logger type calls for it.
@@ -549,14 +549,14 @@ namespace DiverPocket.BL
 					{
 						// Each parameter value takes two bytes. When the second byte lies past the
 						// end of the chunk, the next chunk is read before that byte is used.
-						byte firstByte = (byte)datBuffer[nDataOffset];
+						byte firstByte = datBuffer[nDataOffset];
 						if (nTotalFileByteSize <= nDataOffset + 1)
 						{
 							nTotalFileByteSize = fs.Read(datBuffer,0,BUFFERSIZE);
 							nBytesInBuffer += nTotalFileByteSize;
 							nDataOffset = -1;
 						}
-						value = LoggerDataFile.CalculateRecordValues(firstByte,(byte)datBuffer[nDataOffset+1], loggerParameters[i]);
+						value = LoggerDataFile.CalculateRecordValues(firstByte,datBuffer[nDataOffset+1], loggerParameters[i]);
                     
 						// Only parameter 0 is converted from relative to absolute pressure, and
 						// only when the logger type calls for it.

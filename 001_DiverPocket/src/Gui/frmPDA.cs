@@ -1849,7 +1849,7 @@ namespace DiverPocket.Gui
                 {
                     samplingMethodController.SetTempMethodByShortName((string)(cboLoggerMethod.SelectedValue));
                     loggerController.WriteNewSamplingMethodClusters(samplingMethodController.TempMethod.MethodClusters.Values);
-                    loggerController.WriteNewSamplingMethodDisplayName((string)cboLoggerMethod.Text);
+                    loggerController.WriteNewSamplingMethodDisplayName(cboLoggerMethod.Text);
                 }
 
 				bSuccessfull = true;

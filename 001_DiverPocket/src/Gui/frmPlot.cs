@@ -353,7 +353,7 @@ namespace DiverPocket.Gui
 						// where the flat run actually ended rather than sloping from its start.
 						// This is done only when at least one record was skipped since the last
 						// drawn one.
-						if ((indexOfLastPlottedPoint >= 0) && ((int)(k - indexOfLastPlottedPoint) > 1))
+						if ((indexOfLastPlottedPoint >= 0) && ((k - indexOfLastPlottedPoint) > 1))
 						{
 							this.lines[j].Add(lastPlottedXValues, yValue);
 							this.bars[j].Add(lastPlottedXValues, yValue);
@@ -365,7 +365,7 @@ namespace DiverPocket.Gui
 						this.lines[j].Add(loggerDateTime, lastPlottedYValues);
 						this.bars[j].Add(loggerDateTime, lastPlottedYValues);
 
-						indexOfLastPlottedPoint = (int)k;
+						indexOfLastPlottedPoint = k;
 					}
 						
 					else

@@ -17,7 +17,7 @@
 # /tmp/diverpocket-registry) is the emulated registry. The stand-in's log is PORTS/COMn.log.
 set -e
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
-APPDIR="$ROOT/001_DiverPocket/bin/Debug/net48"
+APPDIR="$ROOT/DiverPocket/bin/Debug/net48"
 STANDIN="$ROOT/stubs/Device/bin/Debug/net48/DeviceStandIn.exe"
 export DIVERPOCKET_PORTS="${DIVERPOCKET_PORTS:-/tmp/diverpocket-ports}"
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-/tmp/diverpocket-registry}"

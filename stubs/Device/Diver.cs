@@ -1,5 +1,5 @@
 // Stand-in for a Diver (the water-level datalogger), written from the commands and reply layouts
-// that 001 Logger.cs, LoggerImp*.cs and LoggerDataFile.cs use. It answers the
+// that DiverPocket's Logger.cs, LoggerImp*.cs and LoggerDataFile.cs use. It answers the
 // settings commands from its data file, keeps what is written (location, rate, method, altitude,
 // conductivity range, clock, start/stop, memory blocks written with M20) and serves its memory
 // image (data header, records, end byte) for M80 reads. Nothing is logged while it runs.

@@ -1,5 +1,5 @@
 // Stand-in for the radio dongle (the PC card with the radio coordinator) on its serial line,
-// written from 002 Dongle.cs (the requests it builds), Message.cs (the confirms and indications
+// written from Telnetia.ZigBee's Dongle.cs (the requests it builds), Message.cs (the confirms and indications
 // it parses) and SerialConnection.cs (framing: 0x02, a length byte, the primitive, its
 // parameters, then a checksum that is the byte sum of the length byte and the primitive). It
 // answers the connect request with its address, each attribute write with a set confirm and the
@@ -19,7 +19,7 @@ namespace DeviceStandIn
     class DongleLink
     {
         private const byte HEAD = 0x02;
-        // Primitive codes, as in 002 CONSTDef.cs.
+        // Primitive codes, as in Telnetia.ZigBee's CONSTDef.cs.
         private const byte USER_DEFINED_REQUEST = 0x30;
         private const byte USER_DEFINED_CONFIRM = 0x31;
         private const byte CONNECT_REQUEST = 0x20;
@@ -54,7 +54,7 @@ namespace DeviceStandIn
         private const byte DISASSOCIATE_DEVICEWISHESTOLEAVE = 0x02;
         private const int MAXDATABYTESPERFRAGMENT = 95;
         private const int MAXFRAGMENTS = 7;
-        // The dongle's own address: the radio OUI of 002 CONSTDef.VE_OUI with serial 1.
+        // The dongle's own address: the radio OUI of Telnetia.ZigBee's CONSTDef.VE_OUI with serial 1.
         private const ulong DONGLEADDRESS = 0x0102030000000001;
         // The first Diver asks to join this long after the start, each further one this much later;
         // a Diver that got no answer or was disassociated asks again after JOINRETRY.
@@ -196,7 +196,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The control requests of 002 Dongle.Connect_tel, Disconnect_tel and Reset_tel; the
+        /// The control requests of Telnetia.ZigBee's Dongle.Connect_tel, Disconnect_tel and Reset_tel; the
         /// confirm of a connect carries the dongle's address.
         /// </summary>
         private void HandleControl(byte[] p)
@@ -278,7 +278,7 @@ namespace DeviceStandIn
 
         /// <summary>
         /// Address (8), reason, security use. The confirm is followed by the Diver's own
-        /// disassociation, which 002 Dongle.DisassociateDivers waits for.
+        /// disassociation, which Telnetia.ZigBee's Dongle.DisassociateDivers waits for.
         /// </summary>
         private void HandleDisassociate(byte[] p)
         {

@@ -1,6 +1,6 @@
 // Stand-in for a Diver with its radio module, behind the radio dongle, written from what 002
 // Dongle.cs sends in a data request (sequence number, fragment control, module command, data) and
-// what 002 Message.cs takes from a data indication (the module's reply code, then its data). The
+// what Telnetia.ZigBee's Message.cs takes from a data indication (the module's reply code, then its data). The
 // module passes a Diver command (SOH code STX data ETX checksum) to the Diver, which answers
 // through the same Diver.Answer as on the cable; it also answers the ping and the reads and
 // writes of its configuration block, which holds the radio key.
@@ -12,7 +12,7 @@ namespace DeviceStandIn
     class RadioDiver
     {
         // Module commands (the first byte after the fragment control) and their replies, as in
-        // 002 CONSTDef.cs: each reply code is the request code plus 0x10.
+        // Telnetia.ZigBee's CONSTDef.cs: each reply code is the request code plus 0x10.
         public const byte CMD_DATA_REQ = 0x00;
         public const byte CMD_GET_CFG_REQ = 0x03;
         public const byte CMD_SET_CFG_REQ = 0x04;
@@ -21,7 +21,7 @@ namespace DeviceStandIn
         private const byte STATUS_SUCCESS = 0x00;
         private const byte STATUS_INVALID_PARAMETER = 0xE8;
 
-        // The configuration block as 002 Message.GetRFModuleSettings reads it and Dongle.WriteCFG
+        // The configuration block as Telnetia.ZigBee's Message.GetRFModuleSettings reads it and Dongle.WriteCFG
         // writes it: own address (8), coordinator address (8), sleep duration, scan duration,
         // association channel, keep-alive time-out, retry sleep duration, sync retries, use
         // encryption, default key (16), backup key (16), time sync interval, long sleep duration
@@ -32,7 +32,7 @@ namespace DeviceStandIn
         private const int KEYOFFSET = 23;
         private const int BACKUPKEYOFFSET = 39;
         public const int KEYLENGTH = 16;
-        // The module's address is the radio OUI of 002 CONSTDef.VE_OUI plus the Diver's serial
+        // The module's address is the radio OUI of Telnetia.ZigBee's CONSTDef.VE_OUI plus the Diver's serial
         // number.
         private const ulong RADIOOUI = 0x0102030000000000;
 
@@ -74,7 +74,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The address in the 002 library's notation (bytes in reverse order, hex, colons).
+        /// The address in the Telnetia.ZigBee library's notation (bytes in reverse order, hex, colons).
         /// </summary>
         public string AddressText
         {
@@ -112,7 +112,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The next sequence number of a frame this module sends. 0xFF is skipped: the 002 library
+        /// The next sequence number of a frame this module sends. 0xFF is skipped: the Telnetia.ZigBee library
         /// starts with it as the last number it received.
         /// </summary>
         public byte NextSequenceNumber()

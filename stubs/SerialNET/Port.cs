@@ -1,5 +1,5 @@
 // Replacement for the SerialNET serial-port library: only Port.StringToByteArray, which
-// 002 SerialConnection.cs calls from a handler that nothing registers.
+// Telnetia.ZigBee's SerialConnection.cs calls from a handler that nothing registers.
 namespace SerialNET
 {
     public class Port

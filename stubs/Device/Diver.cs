@@ -1,16 +1,15 @@
 // Stand-in for a Diver (the water-level datalogger), written from the commands and reply layouts
-// that DiverPocket's Logger.cs, LoggerImp*.cs and LoggerDataFile.cs use. It answers the
-// settings commands from its data file, keeps what is written (location, rate, method, altitude,
+// that DiverPocket's Logger.cs, LoggerImp*.cs and LoggerDataFile.cs use. It answers the settings
+// commands from its data file, keeps what is written (location, rate, method, altitude,
 // conductivity range, clock, start/stop, memory blocks written with M20) and serves its memory
-// image (data header, records, end byte) for M80 reads. Nothing is logged while it runs.
-// The calibration commands of LoggerImp12.cs and LoggerImp17.cs (12CTD and 17CTD) are answered
-// from the data file's calibration keys: U10 temperature, %RC reference table cells (written
-// cells are kept),
-// k10 calibration start, y10 calibration reading, M40 calibration history rows.
-// The actual-value commands of LoggerImp*.cs are answered from the data file's
-// actual values (its last record when it gives none): G28 and G32 the values of the first two or
-// three parameters in 10 characters each, then the clock; I14/V10 name and value with unit of the
-// first parameter, J14/U10 of the second, i14/v10 of the third of three, else of the second.
+// image (data header, records, end byte) for M80 reads. Nothing is logged while it runs. The
+// calibration commands of LoggerImp12.cs and LoggerImp17.cs (12CTD and 17CTD) are answered from the
+// data file's calibration keys: U10 temperature, %RC reference table cells (written cells are
+// kept), k10 calibration start, y10 calibration reading, M40 calibration history rows. The
+// actual-value commands of LoggerImp*.cs are answered from the data file's actual values (its last
+// record when it gives none): G28 and G32 the values of the first two or three parameters in 10
+// characters each, then the clock; I14/V10 name and value with unit of the first parameter, J14/U10
+// of the second, i14/v10 of the third of three, else of the second.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,7 +1,7 @@
-// Stand-in for the Diver's serial protocol framing (device side), written from how 001
-// LoggerCommand.cs and Telnetia.ZigBee's Dongle.cs build commands: SOH, command code, STX, data, ETX, and a
-// checksum that is the byte sum of everything before it. A reply has the same frame with the pure
-// data in place of the command data.
+// Stand-in for the Diver's serial protocol framing (device side), written from how DiverPocket's
+// LoggerCommand.cs and Telnetia.ZigBee's Dongle.cs build commands: SOH, command code, STX, data,
+// ETX, and a checksum that is the byte sum of everything before it. A reply has the same frame with
+// the pure data in place of the command data.
 using System.Collections.Generic;
 using System.Text;
 

@@ -1,14 +1,14 @@
 // Stand-in for the radio dongle (the PC card with the radio coordinator) on its serial line,
-// written from Telnetia.ZigBee's Dongle.cs (the requests it builds), Message.cs (the confirms and indications
-// it parses) and SerialConnection.cs (framing: 0x02, a length byte, the primitive, its
+// written from Telnetia.ZigBee's Dongle.cs (the requests it builds), Message.cs (the confirms and
+// indications it parses) and SerialConnection.cs (framing: 0x02, a length byte, the primitive, its
 // parameters, then a checksum that is the byte sum of the length byte and the primitive). It
 // answers the connect request with its address, each attribute write with a set confirm and the
-// start request with a start confirm; then the Divers behind it ask to join (associate
-// indication) until the program answers, and get a communication status indication when it did.
-// A data request gets a data confirm and goes to its Diver, whose reply comes back as data
-// indications of at most 95 data bytes each, with the Diver's link quality. A Diver whose key
-// differs from the dongle's (attribute 0x74) cannot read secured frames and stays silent.
-// Disassociating a Diver is confirmed and reported; the Diver then asks to join again.
+// start request with a start confirm; then the Divers behind it ask to join (associate indication)
+// until the program answers, and get a communication status indication when it did. A data request
+// gets a data confirm and goes to its Diver, whose reply comes back as data indications of at most
+// 95 data bytes each, with the Diver's link quality. A Diver whose key differs from the dongle's
+// (attribute 0x74) cannot read secured frames and stays silent. Disassociating a Diver is confirmed
+// and reported; the Diver then asks to join again.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,7 +54,8 @@ namespace DeviceStandIn
         private const byte DISASSOCIATE_DEVICEWISHESTOLEAVE = 0x02;
         private const int MAXDATABYTESPERFRAGMENT = 95;
         private const int MAXFRAGMENTS = 7;
-        // The dongle's own address: the radio OUI of Telnetia.ZigBee's CONSTDef.VE_OUI with serial 1.
+        // The dongle's own address: the radio OUI of Telnetia.ZigBee's CONSTDef.VE_OUI with serial
+        // 1.
         private const ulong DONGLEADDRESS = 0x0102030000000001;
         // The first Diver asks to join this long after the start, each further one this much later;
         // a Diver that got no answer or was disassociated asks again after JOINRETRY.
@@ -196,8 +197,8 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The control requests of Telnetia.ZigBee's Dongle.Connect_tel, Disconnect_tel and Reset_tel; the
-        /// confirm of a connect carries the dongle's address.
+        /// The control requests of Telnetia.ZigBee's Dongle.Connect_tel, Disconnect_tel and
+        /// Reset_tel; the confirm of a connect carries the dongle's address.
         /// </summary>
         private void HandleControl(byte[] p)
         {

@@ -1,9 +1,9 @@
-// Stand-in for a Diver with its radio module, behind the radio dongle, written from what 002
-// Dongle.cs sends in a data request (sequence number, fragment control, module command, data) and
-// what Telnetia.ZigBee's Message.cs takes from a data indication (the module's reply code, then its data). The
-// module passes a Diver command (SOH code STX data ETX checksum) to the Diver, which answers
-// through the same Diver.Answer as on the cable; it also answers the ping and the reads and
-// writes of its configuration block, which holds the radio key.
+// Stand-in for a Diver with its radio module, behind the radio dongle, written from what
+// Telnetia.ZigBee's Dongle.cs sends in a data request (sequence number, fragment control, module
+// command, data) and what Telnetia.ZigBee's Message.cs takes from a data indication (the module's
+// reply code, then its data). The module passes a Diver command (SOH code STX data ETX checksum) to
+// the Diver, which answers through the same Diver.Answer as on the cable; it also answers the ping
+// and the reads and writes of its configuration block, which holds the radio key.
 using System;
 using System.Globalization;
 
@@ -21,19 +21,19 @@ namespace DeviceStandIn
         private const byte STATUS_SUCCESS = 0x00;
         private const byte STATUS_INVALID_PARAMETER = 0xE8;
 
-        // The configuration block as Telnetia.ZigBee's Message.GetRFModuleSettings reads it and Dongle.WriteCFG
-        // writes it: own address (8), coordinator address (8), sleep duration, scan duration,
-        // association channel, keep-alive time-out, retry sleep duration, sync retries, use
-        // encryption, default key (16), backup key (16), time sync interval, long sleep duration
-        // (2), begin of day (2), end of day (2), minutes (2), seconds.
+        // The configuration block as Telnetia.ZigBee's Message.GetRFModuleSettings reads it and
+        // Dongle.WriteCFG writes it: own address (8), coordinator address (8), sleep duration, scan
+        // duration, association channel, keep-alive time-out, retry sleep duration, sync retries,
+        // use encryption, default key (16), backup key (16), time sync interval, long sleep
+        // duration (2), begin of day (2), end of day (2), minutes (2), seconds.
         public const int CONFIGLENGTH = 65;
         private const int ADDRESSLENGTH = 8;
         private const int COORDINATOROFFSET = 8;
         private const int KEYOFFSET = 23;
         private const int BACKUPKEYOFFSET = 39;
         public const int KEYLENGTH = 16;
-        // The module's address is the radio OUI of Telnetia.ZigBee's CONSTDef.VE_OUI plus the Diver's serial
-        // number.
+        // The module's address is the radio OUI of Telnetia.ZigBee's CONSTDef.VE_OUI plus the
+        // Diver's serial number.
         private const ulong RADIOOUI = 0x0102030000000000;
 
         public readonly Diver Diver;
@@ -74,7 +74,8 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The address in the Telnetia.ZigBee library's notation (bytes in reverse order, hex, colons).
+        /// The address in the Telnetia.ZigBee library's notation (bytes in reverse order, hex,
+        /// colons).
         /// </summary>
         public string AddressText
         {
@@ -112,8 +113,8 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The next sequence number of a frame this module sends. 0xFF is skipped: the Telnetia.ZigBee library
-        /// starts with it as the last number it received.
+        /// The next sequence number of a frame this module sends. 0xFF is skipped: the
+        /// Telnetia.ZigBee library starts with it as the last number it received.
         /// </summary>
         public byte NextSequenceNumber()
         {

@@ -1,11 +1,11 @@
-// Replacement for System.IO.Ports.SerialPort (System.dll) on Linux under Mono, where the real
-// class cannot open a pseudo-terminal and never raises DataReceived. It has the same full name and
-// is internal, so this copy, compiled into Telnetia.ZigBee and DiverPocket, shadows System.dll's
-// (warning CS0436). Only the members Telnetia.ZigBee's SerialConnection.cs and DiverPocket's BL/SerialConnection.cs use
-// are here. The port name "COMn" maps to the file DIR/COMn, where DIR is the environment variable
-// DIVERPOCKET_PORTS (default /tmp/diverpocket-ports); socat makes that file a link to a
-// pseudo-terminal whose other end is the device stand-in. The file is read and written with
-// FileStreams; a reader thread waits for input with poll(2) and raises DataReceived.
+// Replacement for System.IO.Ports.SerialPort (System.dll) on Linux under Mono, where the real class
+// cannot open a pseudo-terminal and never raises DataReceived. It has the same full name and is
+// internal, so this copy, compiled into Telnetia.ZigBee and DiverPocket, shadows System.dll's
+// (warning CS0436). Only the members Telnetia.ZigBee's SerialConnection.cs and DiverPocket's
+// BL/SerialConnection.cs use are here. The port name "COMn" maps to the file DIR/COMn, where DIR is
+// the environment variable DIVERPOCKET_PORTS (default /tmp/diverpocket-ports); socat makes that
+// file a link to a pseudo-terminal whose other end is the device stand-in. The file is read and
+// written with FileStreams; a reader thread waits for input with poll(2) and raises DataReceived.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -246,8 +246,6 @@ namespace DiverPocket.BL
             byte[] logeData;
             conn.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataOffset, cmd.ExpectedDataLength, out logeData);
 
-            strDisplayName = "";
-
             strDisplayName = UnicodeEncoding.UTF8.GetString(logeData, cmd.PureDataOffset, cmd.PureDataLength).TrimEnd('\0');
             return true;
         }

@@ -387,8 +387,11 @@ namespace Telnetia.ZigBee
                                     Util.ArrayCopy(mDongle.m_Divers[nIndex].DataPayLoad, 1, ref aResponseData, 1, nNum);
                                     byte[] byteD80Data = new byte[nNum];
                                     Util.ArrayCopy(aResponseData,1,ref byteD80Data,0,nNum);
-                                    mSerialConn.SelectDiverReturnArray[mDongle.m_Divers[nIndex].sIEEEAddress].Enqueue(
-                                        byteD80Data);
+                                    Queue<byte[]> returnArray = mSerialConn.SelectDiverReturnArray[mDongle.m_Divers[nIndex].sIEEEAddress];
+                                    lock (returnArray)
+                                    {
+                                        returnArray.Enqueue(byteD80Data);
+                                    }
                                     mSerialConn.AutoSelectDiverListEvent[mDongle.m_Divers[nIndex].sIEEEAddress].Set();
                                 }
                             }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DiverPocket.BL;
 using DiverPocket.Gui;
@@ -193,14 +194,19 @@ namespace DiverPocket.Tests
             DataController data = DataController.GetInstance();
             DownloadEventHandler ignore = delegate { };
             data.Downloading += ignore;
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             try
             {
+                // The MON file's layout stays the same on a handheld whose time separator is a dot.
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("fi-FI");
                 Assert.True(data.ExportDataSeries(id));
+                Thread.CurrentThread.CurrentCulture = culture;
                 ProjectController.GetInstance().TempProject.ExportFileTypeID = ExportFileType.CSV;
                 Assert.True(data.ExportDataSeries(id));
             }
             finally
             {
+                Thread.CurrentThread.CurrentCulture = culture;
                 data.Downloading -= ignore;
             }
             // The program joins the folder, the type's subfolder and the name with backslashes.
@@ -274,6 +280,28 @@ namespace DiverPocket.Tests
                 DataController.GetInstance().Downloading -= (DownloadEventHandler)Delegate.CreateDelegate(typeof(DownloadEventHandler), form, "dataController_EventProcessBar");
                 form.Dispose();
             }
+        }
+
+        [Fact]
+        public void ActualValuesOfATypeTenDiverTakeTheLastRecordTimeFromItsDataHeader()
+        {
+            // The location's 'ý' is stored as 0xFD, the data end byte, in the first 128 bytes of
+            // the header.
+            string file = Path.Combine(Path.GetTempPath(), "datatest" + Guid.NewGuid().ToString("N") + ".txt");
+            string td = File.ReadAllText(Path.Combine(StandInDevice.RepoRoot(), "stubs", "Device", "examples", "td-diver.txt"));
+            File.WriteAllText(file, td.Replace("PIEZO-SOUTH-7", "Mýrdalur-3"));
+            int records = td.Split('\n').Count(l => l.StartsWith("record"));
+            ManualMeasurementController manual = ManualMeasurementController.GetInstance();
+            using (StandInDevice.Diver(file))
+            {
+                logger.ReadSettings(out _, out _, out _, out _, out _, out _, out _, out _, out _, out _, out _,
+                    out _, out _, out _, out _, out _, out _);
+                manual.ReadActualValues();
+            }
+
+            DataRow[] rows = manual.ActualValues.Rows.Cast<DataRow>().ToArray();
+            Assert.Equal(new[] { "PRESSURE", "TEMPERATURE" }, rows.Select(r => (string)r[0]).ToArray());
+            Assert.All(rows, row => Assert.Equal(new DateTime(2024, 2, 20).AddHours(records - 1), (DateTime)row[3]));
         }
 
         [Fact]

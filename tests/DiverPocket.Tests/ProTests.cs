@@ -1,7 +1,9 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DiverPocket.BL;
 using Xunit;
 
@@ -98,11 +100,21 @@ namespace DiverPocket.Tests
                 // Two hourly records from 24/02/20 00:00 continue at 02:00.
                 Assert.Equal(new DateTime(2024, 2, 20, 2, 0, 0), lc.GetSmartFutureStartTime());
 
-                // As frmStartLogger does: the clock is set to the project time, then the start.
+                // As frmStartLogger does: the clock is set to the project time, then the start,
+                // on a handheld whose date and time separators are dots.
                 DateTime projectTime = ProjectController.GetInstance().GetProjectTime();
-                lc.SyncClock(projectTime);
-                Assert.True(Math.Abs((lc.GetClock() - projectTime).TotalSeconds) < 5);
-                lc.StartLoggerInFuture(projectTime.AddHours(2));
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("fi-FI");
+                try
+                {
+                    lc.SyncClock(projectTime);
+                    Assert.True(Math.Abs((lc.GetClock() - projectTime).TotalSeconds) < 5);
+                    lc.StartLoggerInFuture(projectTime.AddHours(2));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
 
                 string location, rateValue, method, percent;
                 int rateUnit, altitude;

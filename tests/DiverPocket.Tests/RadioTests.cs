@@ -121,6 +121,41 @@ namespace DiverPocket.Tests
         }
     
         [Fact]
+        public void ADiverThatCannotBeSavedIsReportedAndTheOthersAreStillSaved()
+        {
+            // The '/' in the location puts the data file in a folder that does not exist.
+            string dataFile = Path.Combine(Path.GetTempPath(), "radiotest" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(dataFile, File.ReadAllText(Path.Combine(StandInDevice.RepoRoot(), "stubs", "Device", "examples", "mini-diver.txt"))
+                .Replace("WELL-NORTH-01", "WELL/NORTH-01"));
+            dongle.Dispose();
+            ProjectController pc = ProjectController.GetInstance();
+            pc.CreateProject("radio" + Guid.NewGuid().ToString("N"));
+            pc.TempProject.ProjectFolder = Path.Combine(Path.GetTempPath(), "radiotest" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pc.TempProject.ProjectFolder);
+            Assert.True(pc.Save());
+            using (StandInDevice.Dongle(KEY, dataFile, Path.Combine("examples", "td-diver.txt")))
+            {
+                zigBee.InitializeMultiDownloading();
+                foreach (UnpackedRadioDiverPair diver in Scan(KEY, 2))
+                {
+                    SelectedDiver selected = new SelectedDiver();
+                    selected.IEEEAddr = diver.AddressIEEE;
+                    selected.LocationCode = diver.LocationOfConnectedLogger.Trim();
+                    zigBee.SelectedDivers.Add(selected);
+                }
+                zigBee.IsMultiDownloading = true;
+                Assert.ThrowsAny<Exception>(() => zigBee.DownloadDataFromDivers());
+                zigBee.ShutdownDongle();
+            }
+
+            DataTable series = new DataTable();
+            DataDB.GetInstance().GetDataSeriesList(pc.GetCurrentProjectID(), series);
+            Assert.Equal(new[] { "PIEZO-SOUTH-7" }, series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0]))).Split('_')[0]).ToArray());
+            Directory.Delete(pc.TempProject.ProjectFolder, true);
+            File.Delete(dataFile);
+        }
+
+        [Fact]
         public void AChangedRadioPasswordOpensThatDiverAndNoLongerTheOldOne()
         {
             UnpackedRadioDiverPair north = Scan(KEY, 2).Single(d => d.LocationOfConnectedLogger.Trim() == "WELL-NORTH-01");

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Data;
+using System.Globalization;
 namespace DiverPocket.BL
 {
 	/// <summary>
@@ -235,13 +236,13 @@ namespace DiverPocket.BL
 			string yearShortFormat = dateTime.ToString("yy");
 			string monthFormat = dateTime.ToString("MM");
 			string dayFormat = dateTime.ToString("dd");
-			string normal = dateTime.ToString("HH:mm:ss.f ");
+			string normal = dateTime.ToString("HH:mm:ss.f ", CultureInfo.InvariantCulture);
 
 			if( isSettingSection )
 			{
 				// For settings the time is reversed as seconds:minutes:hours and the year has two
 				// digits; data rows use the full year and tenths of a second.
-				dateStr = dateTime.ToString("ss:mm:HH") + " " + dayFormat + "/" + monthFormat + "/" + yearShortFormat;
+				dateStr = dateTime.ToString("ss:mm:HH", CultureInfo.InvariantCulture) + " " + dayFormat + "/" + monthFormat + "/" + yearShortFormat;
 			}
 			else
 			{

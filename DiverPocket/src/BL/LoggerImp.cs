@@ -285,7 +285,7 @@ namespace DiverPocket.BL
 		{
 			// This uses the same 17-character "yy/MM/dd HH:mm:ss" layout as the date fields in the
 			// data file header.
-			string strFutureDateTime = dtFutureDateTime.ToString("yy/MM/dd HH:mm:ss");
+			string strFutureDateTime = dtFutureDateTime.ToString("yy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 			this.cmd.Construct("B11", strFutureDateTime);
 			
 			string buffer;
@@ -311,7 +311,7 @@ namespace DiverPocket.BL
 		/// <returns></returns>
 		public string SyncClock(DateTime dateTime)
 		{
-			this.cmd.Construct("D11", dateTime.ToString("yy/MM/dd HH:mm:ss"));
+			this.cmd.Construct("D11", dateTime.ToString("yy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 			
 			string buffer;
 			this.conn.SendAndReceive(cmd.ConstructedCommand, cmd.PureDataOffset, cmd.ExpectedDataLength, out buffer);
@@ -548,7 +548,7 @@ namespace DiverPocket.BL
 				nActualSizeConcerningLastData = nActualSizeConcerningLastData + nExpectedDataSize;
 			}
 			bufferToBeDisposed = new Byte[nActualSizeConcerningLastData];
-			Array.Copy(buffer, 0, bufferToBeDisposed, nOffset, nExpectedDataSize);
+			Array.Copy(buffer, 0, bufferToBeDisposed, nOffset, nActualSize);
 			nOffset = nOffset + nExpectedDataSize;
 
 

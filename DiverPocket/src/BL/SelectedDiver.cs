@@ -27,7 +27,7 @@ namespace DiverPocket.BL
         LoggerCommand m_cmd;
         /// <summary>
         /// Filled by the ZigBee library through SelectDiverListReturnArray; it is drained by the
-        /// download thread after the matching event is signalled.
+        /// download thread after the matching event is signalled. Both sides lock the queue.
         /// </summary>
         private volatile Queue<byte[]> m_returnMCommandData = new Queue<byte[]>();
         private Queue<int> m_returnMCommandDataSize = new Queue<int>();
@@ -261,7 +261,10 @@ namespace DiverPocket.BL
                             // drained completely. Each reply sends the next M80.
                             while (m_returnMCommandData.Count > 0)
                             {
-                                loggerResult = m_returnMCommandData.Dequeue();
+                                lock (m_returnMCommandData)
+                                {
+                                    loggerResult = m_returnMCommandData.Dequeue();
+                                }
                                 ReturnedMData(loggerResult);
                                 m_cmd.Construct(
                                     "M80",

@@ -279,6 +279,7 @@ namespace DiverPocket.BL
                         // The numbers 0, 5, 6 and 1 are progress stages for the UI: started,
                         // writing, written and idle.
                         RunMultiDownloadButtonControl(5);
+                        Exception saveError = null;
                         try
                         {
                             for (int i = 0; i < m_selectedDivers.Count; i++)
@@ -287,8 +288,18 @@ namespace DiverPocket.BL
                                 // partial data stays in memory unsaved.
                                 if ((m_selectedDivers[i] as SelectedDiver).DataEnd)
                                 {
-                                    (m_selectedDivers[i] as SelectedDiver).WriteToDATFileAndSaveToDB();
-                                    TimeSeriesSychController.GetInstance().RefreshProjectSettings();
+                                    try
+                                    {
+                                        (m_selectedDivers[i] as SelectedDiver).WriteToDATFileAndSaveToDB();
+                                        TimeSeriesSychController.GetInstance().RefreshProjectSettings();
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        // A diver that cannot be saved does not stop the others;
+                                        // the first error is raised once the saving ends.
+                                        if (saveError == null)
+                                            saveError = ex;
+                                    }
                                 }
                             }
                         }
@@ -297,6 +308,8 @@ namespace DiverPocket.BL
                             //意図がないので対処しない。ArrayListのsync化の問題。
                         }
                         RunMultiDownloadButtonControl(6);
+                        if (saveError != null)
+                            throw saveError;
                     }
                     zigBeeConnection.ReturnMData.Clear();
                     m_isMultiDownloading = false;

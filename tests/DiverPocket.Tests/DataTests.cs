@@ -283,15 +283,15 @@ namespace DiverPocket.Tests
         }
 
         [Fact]
-        public void ActualValuesOfATypeTenDiverTakeTheLastRecordTimeFromItsDataHeader()
+        public void ActualValuesOfAnEmptyTypeTenDiverShowAtTheHandheldsTime()
         {
-            // The location's 'ý' is stored as 0xFD, the data end byte, in the first 128 bytes of
-            // the header.
+            // With no records the Diver's memory holds only the data end byte, so the header read
+            // for the time stamp gets a first block of one byte; the Diver still measures.
             string file = Path.Combine(Path.GetTempPath(), "datatest" + Guid.NewGuid().ToString("N") + ".txt");
-            string td = File.ReadAllText(Path.Combine(StandInDevice.RepoRoot(), "stubs", "Device", "examples", "td-diver.txt"));
-            File.WriteAllText(file, td.Replace("PIEZO-SOUTH-7", "Mýrdalur-3"));
-            int records = td.Split('\n').Count(l => l.StartsWith("record"));
+            File.WriteAllLines(file, File.ReadAllLines(Path.Combine(StandInDevice.RepoRoot(), "stubs", "Device", "examples", "td-diver.txt"))
+                .Where(l => !l.StartsWith("record")).Concat(new[] { "actual = 180.000 10.800" }));
             ManualMeasurementController manual = ManualMeasurementController.GetInstance();
+            DateTime before = DateTime.Now;
             using (StandInDevice.Diver(file))
             {
                 logger.ReadSettings(out _, out _, out _, out _, out _, out _, out _, out _, out _, out _, out _,
@@ -301,7 +301,7 @@ namespace DiverPocket.Tests
 
             DataRow[] rows = manual.ActualValues.Rows.Cast<DataRow>().ToArray();
             Assert.Equal(new[] { "PRESSURE", "TEMPERATURE" }, rows.Select(r => (string)r[0]).ToArray());
-            Assert.All(rows, row => Assert.Equal(new DateTime(2024, 2, 20).AddHours(records - 1), (DateTime)row[3]));
+            Assert.All(rows, row => Assert.InRange((DateTime)row[3], before, DateTime.Now));
         }
 
         [Fact]

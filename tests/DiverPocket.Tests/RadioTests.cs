@@ -86,35 +86,53 @@ namespace DiverPocket.Tests
             Assert.Equal("WELL-NORTH-01", location.Trim());
         }
     
-        [Fact]
-        public void AMultiDownloadStoresOneSeriesPerDiver()
+        /// <summary>A saved project in a new folder, which the multi-download saves into.</summary>
+        private static ProjectController NewProject()
         {
             ProjectController pc = ProjectController.GetInstance();
             pc.CreateProject("radio" + Guid.NewGuid().ToString("N"));
             pc.TempProject.ProjectFolder = Path.Combine(Path.GetTempPath(), "radiotest" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(pc.TempProject.ProjectFolder);
             Assert.True(pc.Save());
-            UnpackedRadioDiverPair[] list = Scan(KEY, 2);
-            Assert.Equal(2, list.Length);
+            return pc;
+        }
 
-            // As the form's multi-download button does.
+        /// <summary>Selects the Divers for a multi-download, as the form's multi-download button does.</summary>
+        private void SelectForMultiDownload(UnpackedRadioDiverPair[] list)
+        {
             zigBee.InitializeMultiDownloading();
             foreach (UnpackedRadioDiverPair diver in list)
             {
                 SelectedDiver selected = new SelectedDiver();
                 selected.IEEEAddr = diver.AddressIEEE;
-                selected.LocationCode = diver.LocationOfConnectedLogger;
+                selected.LocationCode = diver.LocationOfConnectedLogger.Trim();
                 zigBee.SelectedDivers.Add(selected);
             }
             zigBee.IsMultiDownloading = true;
+        }
+
+        /// <summary>The names of the data files of the project's stored series.</summary>
+        private static string[] DataFileNames(ProjectController pc)
+        {
+            DataTable series = new DataTable();
+            DataDB.GetInstance().GetDataSeriesList(pc.GetCurrentProjectID(), series);
+            return series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0])))).ToArray();
+        }
+
+        [Fact]
+        public void AMultiDownloadStoresOneSeriesPerDiver()
+        {
+            ProjectController pc = NewProject();
+            UnpackedRadioDiverPair[] list = Scan(KEY, 2);
+            Assert.Equal(2, list.Length);
+
+            SelectForMultiDownload(list);
             zigBee.DownloadDataFromDivers();
 
             Assert.All(zigBee.SelectedDivers.Cast<SelectedDiver>(), d => Assert.True(d.DataEnd));
-            DataTable series = new DataTable();
-            DataDB.GetInstance().GetDataSeriesList(pc.GetCurrentProjectID(), series);
-            Assert.Equal(2, series.Rows.Count);
+            string[] files = DataFileNames(pc);
+            Assert.Equal(2, files.Length);
             // Each data file is named after its Diver's location and serial number.
-            string[] files = series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0])))).ToArray();
             Assert.Contains(files, f => f.StartsWith("WELL-NORTH-01_") && f.EndsWith("_41207.DAT"));
             Assert.Contains(files, f => f.StartsWith("PIEZO-SOUTH-7_") && f.EndsWith("_07310.DAT"));
             Directory.Delete(pc.TempProject.ProjectFolder, true);
@@ -128,29 +146,15 @@ namespace DiverPocket.Tests
             File.WriteAllText(dataFile, File.ReadAllText(Path.Combine(StandInDevice.RepoRoot(), "stubs", "Device", "examples", "mini-diver.txt"))
                 .Replace("WELL-NORTH-01", "WELL/NORTH-01"));
             dongle.Dispose();
-            ProjectController pc = ProjectController.GetInstance();
-            pc.CreateProject("radio" + Guid.NewGuid().ToString("N"));
-            pc.TempProject.ProjectFolder = Path.Combine(Path.GetTempPath(), "radiotest" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(pc.TempProject.ProjectFolder);
-            Assert.True(pc.Save());
+            ProjectController pc = NewProject();
             using (StandInDevice.Dongle(KEY, dataFile, Path.Combine("examples", "td-diver.txt")))
             {
-                zigBee.InitializeMultiDownloading();
-                foreach (UnpackedRadioDiverPair diver in Scan(KEY, 2))
-                {
-                    SelectedDiver selected = new SelectedDiver();
-                    selected.IEEEAddr = diver.AddressIEEE;
-                    selected.LocationCode = diver.LocationOfConnectedLogger.Trim();
-                    zigBee.SelectedDivers.Add(selected);
-                }
-                zigBee.IsMultiDownloading = true;
+                SelectForMultiDownload(Scan(KEY, 2));
                 Assert.ThrowsAny<Exception>(() => zigBee.DownloadDataFromDivers());
                 zigBee.ShutdownDongle();
             }
 
-            DataTable series = new DataTable();
-            DataDB.GetInstance().GetDataSeriesList(pc.GetCurrentProjectID(), series);
-            Assert.Equal(new[] { "PIEZO-SOUTH-7" }, series.Rows.Cast<DataRow>().Select(r => Path.GetFileName(DataDB.GetInstance().GetDATFileName(Convert.ToInt32(r[0]))).Split('_')[0]).ToArray());
+            Assert.Equal(new[] { "PIEZO-SOUTH-7" }, DataFileNames(pc).Select(f => f.Split('_')[0]).ToArray());
             Directory.Delete(pc.TempProject.ProjectFolder, true);
             File.Delete(dataFile);
         }
